@@ -1,0 +1,19 @@
+using Belnetor.Framework.Browse;
+using Belnetor.Framework.WpfClient.Browse;
+using Belnetor.Framework.WpfClient.Chart;
+using Prism.Events;
+
+namespace Belnetor.Viewer
+{
+  /// <summary>
+  /// ViewerChartPermissions
+  /// </summary>
+  public sealed class ViewerChartPermissions : IChartPermissions
+  {
+    /// <summary>
+    /// Always true, and the property has no setter, so this viewer never reports charts as
+    /// writable.
+    /// </summary>
+    public bool IsReadOnly { get; } = true;
+  }
+}
