@@ -1,9 +1,7 @@
 using Belnetor.Framework;
 using Belnetor.Framework.Browse;
 using Belnetor.Framework.Common.Logging;
-using Belnetor.Framework.Licensing2.FixedFunctionalityLicensing;
 using Belnetor.Framework.Logging;
-using Belnetor.Framework.TimeSeriesMap;
 using Belnetor.Framework.Utilities;
 using Belnetor.Framework.UsageStatistics;
 using Belnetor.Framework.WpfClient;
@@ -11,25 +9,15 @@ using Belnetor.Framework.WpfClient.Activities;
 using Belnetor.Framework.WpfClient.ClientCommon;
 using Belnetor.Framework.WpfClient.Documents;
 using Belnetor.Framework.WpfClient.Infrastructure;
-using Belnetor.Framework.WpfClient.Modules;
-using Belnetor.Framework.WpfClient.Modules.FormulaEditor.ViewModels;
 using Belnetor.Framework.WpfClient.Modules.Newsfeed;
 using Belnetor.Framework.WpfClient.Modules.Notifications;
-using Belnetor.Framework.WpfClient.Modules.ProgressTracker;
 using Belnetor.Framework.WpfClient.Modules.StandardCommands;
 using Belnetor.Framework.WpfClient.Modules.StyleSheet;
-using Belnetor.Framework.WpfClient.Modules.StyleSheet.ViewModels;
 using Belnetor.Framework.WpfClient.ShellApplication;
 using Belnetor.Framework.WpfClient.Status;
 using Belnetor.Framework.WpfClient.Utilities;
 using Belnetor.Viewer.Activities;
-using Belnetor.Viewer.Modules.Browse;
 using Belnetor.Viewer.Modules.CommandBar;
-using Belnetor.Viewer.Modules.Menu;
-using Belnetor.Viewer.Modules.RecentlyUsedDocuments;
-using Belnetor.Viewer.Modules.ServerSelection;
-using Belnetor.Viewer.Modules.StandardCommands;
-using Belnetor.Viewer.Modules.ToolBar;
 using Prism.Commands;
 using System;
 using System.ComponentModel;
@@ -259,7 +247,7 @@ namespace Belnetor.Viewer
     }
 
     /// <summary>
-    /// Closing is cancelled unless the activity manager answers CanClose.Yes. The assignment comes
+    /// Closing is cancelled unless the activity manager answers CancelResult.None. The assignment comes
     /// after the base call, so it replaces any Cancel value the base set.
     /// </summary>
     public override void OnClosing(CancelEventArgs e)
@@ -267,7 +255,7 @@ namespace Belnetor.Viewer
       m_logger.LogDebug("Closing");
       base.OnClosing(e);
       // cancel the closing if one of the documents refuses...
-      e.Cancel = ActivityManager.Closing() != CanClose.Yes;
+      e.Cancel = ActivityManager.Closing() != CancelResult.None;
 
     }
 

@@ -1,7 +1,5 @@
 using Belnetor.Framework.Browse;
-using Belnetor.Framework.WpfClient.Browse;
 using Belnetor.Framework.WpfClient.Chart;
-using Prism.Events;
 
 namespace Belnetor.Viewer
 {

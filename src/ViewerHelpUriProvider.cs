@@ -3,6 +3,7 @@ using System.Globalization;
 using Belnetor.Framework;
 using Belnetor.Framework.Utilities;
 using Belnetor.Framework.WpfClient.Infrastructure;
+using Belnetor.Framework.WpfClient.Settings;
 
 namespace Belnetor.Viewer
 {

@@ -32,11 +32,9 @@ using Belnetor.Framework.WpfClient.ViewModels;
 using Belnetor.Viewer.Activities;
 using CommunityToolkit.Mvvm.Messaging;
 using Belnetor.Framework.Analytics.Document;
-using Belnetor.Framework.WpfClient.Modules.Startpage;
 using Belnetor.Viewer.Modules.CommandBar;
 using DocumentHeaderInfo = Belnetor.Framework.WpfClient.ViewModels.DocumentHeaderInfo;
 using System.Globalization;
-using Belnetor.Viewer.Common.Universe;
 
 namespace Belnetor.Viewer.Modules.LibraryActivity
 {
@@ -438,9 +436,9 @@ namespace Belnetor.Viewer.Modules.LibraryActivity
 				return;
 			}
 
-			foreach(var document in toClose)
+			foreach(var fileDocument in toClose)
 			{
-				ForceCloseDocument(document);
+				ForceCloseDocument(fileDocument);
 			}
 		}
 

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Belnetor.Framework;
-using Belnetor.Framework.AnalyticsProperties.Services;
 using Belnetor.Framework.Common;
 using Belnetor.Framework.FileStorage;
 using Belnetor.Framework.UsageStatistics;

@@ -1,13 +1,11 @@
 using System;
 using System.ComponentModel;
 using Belnetor.Framework.Analytics;
-using Belnetor.Framework.AnalyticsProperties.Analyses.Binder;
 using Belnetor.Framework.Common;
 using Belnetor.Framework.UsageStatistics;
 using Belnetor.Framework.WpfClient;
 using Belnetor.Framework.WpfClient.Activities;
 using Belnetor.Framework.WpfClient.Documents;
-using Belnetor.Framework.WpfClient.Modules.Binder.UserInterface;
 using Belnetor.Framework.WpfClient.Modules.Binder.ViewModels;
 using Belnetor.Framework.WpfClient.ViewModels;
 using Belnetor.Viewer.Activities;

@@ -1,10 +1,6 @@
 using Belnetor.Framework.WpfClient;
-using Belnetor.Framework.WpfClient.ActivityServices;
-using Belnetor.Framework.WpfClient.Commands;
 using Belnetor.Framework.WpfClient.Modules.WatchlistActivity;
 using Belnetor.Framework.WpfClient.ViewModels;
-using Belnetor.Framework.WpfClient.Modules.Watchlist.ViewModels;
-using Belnetor.Framework.Watchlist;
 
 namespace Belnetor.Viewer.Modules.WatchlistActivity.ViewModels
 {

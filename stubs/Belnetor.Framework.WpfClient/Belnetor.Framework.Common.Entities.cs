@@ -1,0 +1,24 @@
+// Stand-in for the framework's Belnetor.Framework.Common.Entities namespace; not the real code.
+namespace Belnetor.Framework.Common.Entities
+{
+    public sealed class SeriesName
+    {
+        private readonly bool m_isInHouse;
+
+        public SeriesName(string name, bool isInHouse)
+        {
+            Name = name;
+            m_isInHouse = isInHouse;
+        }
+
+        public string Name { get; }
+
+        /// <summary>
+        /// In-house series are the user's own, not the data provider's.
+        /// </summary>
+        public bool IsInHouse()
+        {
+            return m_isInHouse;
+        }
+    }
+}

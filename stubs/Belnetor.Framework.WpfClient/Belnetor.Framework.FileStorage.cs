@@ -1,0 +1,125 @@
+// Stand-in for the framework's Belnetor.Framework.FileStorage namespace; not the real code.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using Belnetor.Framework.Common;
+using Belnetor.Framework.Communication;
+
+namespace Belnetor.Framework.FileStorage
+{
+    public sealed record FileMetadata(
+        Guid Id,
+        long Size,
+        string Author,
+        string LastModifiedBy,
+        DateTimeOffset? Created,
+        DateTimeOffset? LastModified,
+        string Description,
+        IReadOnlyList<string> Keywords,
+        string Category,
+        string Comments,
+        string Version,
+        string ContentType,
+        byte[] Thumbnail,
+        string Subject,
+        string Company,
+        string Manager,
+        string Language,
+        string Status,
+        int Revision,
+        string Title,
+        bool IsTemplate,
+        bool IsReadOnly);
+
+    [Flags]
+    public enum DirectoryItemCapabilities
+    {
+        None = 0,
+        Watch = 1,
+    }
+
+    public interface IDirectoryItem
+    {
+        string RootDirectory { get; }
+
+        DirectoryItemCapabilities Capabilities { get; }
+    }
+
+    public sealed class Download<T>
+    {
+        public Download(T data)
+        {
+            Data = data;
+        }
+
+        public T Data { get; }
+    }
+
+    public interface IFileItem
+    {
+        string Title { get; }
+
+        FileMetadata Metadata { get; }
+
+        bool AlwaysOpenAsNew { get; }
+
+        Task<Download<T>> Read<T>(CachePreference cachePreference, CancellationToken cancellationToken);
+    }
+
+    public interface IStorageRepository
+    {
+        Task<IFileItem> ReadFileItem(Mri path, CancellationToken cancellationToken);
+
+        Task<IDirectoryItem> GetDirectoryItem(Mri path, CachePreference cachePreference);
+
+        bool TryResolveLocalPath(Mri path, out string localPath);
+
+        Task<string> FormatPath(Mri path);
+    }
+
+    /// <summary>
+    /// The storage server is a host service: the stand-in reaches none, so a file has no metadata
+    /// and no content, and a folder offers nothing.
+    /// </summary>
+    internal sealed class StorageRepository : IStorageRepository
+    {
+        public Task<IFileItem> ReadFileItem(Mri path, CancellationToken cancellationToken)
+        {
+            return Task.FromResult<IFileItem>(new FileItem(path.FileNameWithoutExtension));
+        }
+
+        public Task<IDirectoryItem> GetDirectoryItem(Mri path, CachePreference cachePreference)
+        {
+            return Task.FromResult<IDirectoryItem>(new DirectoryItem(path.ToString()));
+        }
+
+        public bool TryResolveLocalPath(Mri path, out string localPath)
+        {
+            localPath = path.IsLocal ? path.ToString() : null;
+            return path.IsLocal;
+        }
+
+        public Task<string> FormatPath(Mri path)
+        {
+            return Task.FromResult(path.ToString());
+        }
+
+        private sealed record FileItem(string Title) : IFileItem
+        {
+            public FileMetadata Metadata => null;
+
+            public bool AlwaysOpenAsNew => false;
+
+            public Task<Download<T>> Read<T>(CachePreference cachePreference, CancellationToken cancellationToken)
+            {
+                return Task.FromResult(new Download<T>(default));
+            }
+        }
+
+        private sealed record DirectoryItem(string RootDirectory) : IDirectoryItem
+        {
+            public DirectoryItemCapabilities Capabilities => DirectoryItemCapabilities.None;
+        }
+    }
+}

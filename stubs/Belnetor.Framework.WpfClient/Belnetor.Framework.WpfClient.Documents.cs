@@ -1,0 +1,980 @@
+// Stand-in for the framework's Belnetor.Framework.WpfClient.Documents namespace; not the real code.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using System.Windows.Media.Imaging;
+using System.Xml.Linq;
+using Belnetor.Framework.Analytics;
+using Belnetor.Framework.Common;
+using Belnetor.Framework.Common.Logging;
+using Belnetor.Framework.FileStorage;
+using Belnetor.Framework.WpfClient.ChartRendering;
+using Belnetor.Framework.WpfClient.Modules.EventSubscriptions;
+using Belnetor.Framework.WpfClient.Modules.Sharing;
+using Belnetor.Framework.Utilities;
+using Belnetor.Framework.UsageStatistics;
+using Belnetor.Framework.Unity;
+using Belnetor.Framework.WpfClient.Infrastructure;
+using Belnetor.Framework.WpfClient.Modules.StyleSheet;
+using Belnetor.Framework.WpfClient.ViewModels;
+using Unity;
+using Unity.Lifetime;
+
+namespace Belnetor.Framework.WpfClient.Documents
+{
+    public enum CancelResult
+    {
+        None = 0,
+        DoNotCancel = None,
+        Cancel,
+        Ok,
+    }
+
+    public enum CloseMode
+    {
+        User,
+        Preview,
+        FinalClose,
+    }
+
+    public enum DocumentState
+    {
+        Normal,
+        Loading,
+        Loaded,
+        LoadingError,
+    }
+
+    public interface IDocument : INotifyPropertyChanged, IDisposable
+    {
+        string Id { get; }
+
+        string Name { get; set; }
+
+        string DocumentType { get; }
+
+        bool ShowInDocumentList { get; set; }
+
+        bool IsPreview { get; set; }
+
+        DocumentState State { get; }
+
+        IResolver Resolver { get; }
+    }
+
+    public interface IFileDocument : IDocument
+    {
+        Mri Path { get; }
+
+        bool HasSource { get; }
+
+        bool IsDocumentDirty { get; }
+
+        int ReferenceCount { get; }
+
+        Func<IFileDocument, CloseMode, CancelResult> CloseRequestAction { get; }
+
+        void BeforeSave();
+
+        Task Open(Mri path, CancellationToken cancellationToken);
+
+        bool IsLoadedFromPath(Mri path);
+
+        Task Store(Stream stream, bool resetDirty, bool catchAndReportCalculationErrors, bool? embedInHouseSeries, CancellationToken cancellationToken);
+    }
+
+    public interface IUpdatableFileDocument : IFileDocument
+    {
+        WpfDocumentChangeState DocumentChangeState { get; }
+    }
+
+    public interface IDataFileDocument : IFileDocument
+    {
+        new IResolver Resolver { get; }
+
+        ManuscriptDataModel ManuscriptData { get; }
+    }
+
+    public interface ISaveDocumentCopy
+    {
+        Task Save(Mri path, CancellationToken cancellationToken);
+    }
+
+    public interface IDocumentWithFileMeta
+    {
+        FileMetadata FileMeta { get; }
+    }
+
+    public interface IDocumentCollection : IList<IDocument>, System.Collections.Specialized.INotifyCollectionChanged, INotifyPropertyChanged
+    {
+        IDocument ActiveDocument { get; set; }
+    }
+
+    /// <summary>
+    /// The documents of an activity and the active one. Removing the active document leaves none
+    /// active.
+    /// </summary>
+    public class DocumentCollection : ObservableCollection<IDocument>, IDocumentCollection
+    {
+        private IDocument m_activeDocument;
+
+        public IDocument ActiveDocument
+        {
+            get => m_activeDocument;
+            set
+            {
+                if (ReferenceEquals(m_activeDocument, value) || (value != null && !Contains(value)))
+                {
+                    return;
+                }
+
+                m_activeDocument = value;
+                OnPropertyChanged(new PropertyChangedEventArgs(nameof(ActiveDocument)));
+            }
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            var removed = this[index];
+            base.RemoveItem(index);
+            if (ReferenceEquals(removed, m_activeDocument))
+            {
+                ActiveDocument = null;
+            }
+        }
+
+        protected override void ClearItems()
+        {
+            base.ClearItems();
+            ActiveDocument = null;
+        }
+    }
+
+    public interface IDocumentViewModel
+    {
+        IDocument Document { get; }
+
+        object View { get; }
+    }
+
+    /// <summary>
+    /// A document: it routes its own commands and offers its command bars.
+    /// </summary>
+    public abstract class DocumentBase : PropertyChangedBase, IDocument, ICommandTarget, ICommandBarSource
+    {
+        private readonly RoutedCommandHelper m_commandHelper = new RoutedCommandHelper();
+        private string m_name;
+        private bool m_showInDocumentList = true;
+        private bool m_isPreview;
+        private bool m_isDocumentDirty;
+        private DocumentState m_state;
+        private string m_errorMessage;
+
+        protected DocumentBase(IUnityContainer container, ICommandBarService commandBarService, IUsageCounter usageCounter, ILogger logger, IErrorSink errorSink)
+        {
+            Resolver = new UnityContainerAdapter(container);
+            CommandBarService = commandBarService;
+            UsageCounter = usageCounter;
+            Logger = logger;
+            ErrorSink = errorSink;
+        }
+
+        public abstract string DocumentType { get; }
+
+        public string Id { get; protected set; } = Guid.NewGuid().ToString();
+
+        public IResolver Resolver { get; }
+
+        public string Name
+        {
+            get => m_name;
+            set => UpdateProperty(ref m_name, value);
+        }
+
+        public bool ShowInDocumentList
+        {
+            get => m_showInDocumentList;
+            set => UpdateProperty(ref m_showInDocumentList, value);
+        }
+
+        public bool IsPreview
+        {
+            get => m_isPreview;
+            set => UpdateProperty(ref m_isPreview, value);
+        }
+
+        public bool IsDocumentDirty
+        {
+            get => m_isDocumentDirty;
+            set => UpdateProperty(ref m_isDocumentDirty, value);
+        }
+
+        public DocumentState State
+        {
+            get => m_state;
+            protected set => UpdateProperty(ref m_state, value);
+        }
+
+        public string ErrorMessage
+        {
+            get => m_errorMessage;
+            protected set => UpdateProperty(ref m_errorMessage, value);
+        }
+
+        public WpfDocumentChangeState DocumentChangeState { get; protected set; }
+
+        /// <summary>
+        /// How many other open documents link to this one.
+        /// </summary>
+        public int ReferenceCount { get; set; }
+
+        public virtual IReadOnlyList<ICommandBar> CommandBars => Array.Empty<ICommandBar>();
+
+        protected bool Disposed { get; private set; }
+
+        protected ILogger Logger { get; }
+
+        protected IErrorSink ErrorSink { get; }
+
+        protected IUsageCounter UsageCounter { get; }
+
+        protected ICommandBarService CommandBarService { get; }
+
+        protected void AddHandler(ICommand command, Action<object> execute, Func<object, bool> canExecute = null)
+        {
+            m_commandHelper.AddHandler(command, execute, canExecute);
+        }
+
+        public virtual void PreviewExecute(ExecutedRoutedEventArgs e) => m_commandHelper.PreviewExecute(e);
+
+        public virtual void Execute(ExecutedRoutedEventArgs e) => m_commandHelper.Execute(e);
+
+        public virtual void CanExecute(CanExecuteRoutedEventArgs e) => m_commandHelper.CanExecute(e);
+
+        public void Dispose()
+        {
+            Dispose(true);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            Disposed = true;
+        }
+    }
+
+    /// <summary>
+    /// A document over a manuscript: its data model and its view model.
+    /// </summary>
+    public abstract class DataDocumentBase : DocumentBase
+    {
+        protected DataDocumentBase(IUnityContainer container, ManuscriptDataModel manuscriptDataModel, IManuscriptViewModel manuscriptViewModel, ICommandBarService commandBarService,
+                                   IUsageCounter usageCounter, ILogger logger, IErrorSink errorSink, IStorageRepository storageRepository, IProgressTrackerController progressTrackerController,
+                                   IStyleSheetController styleSheetController, ITemporaryFileManager temporaryFileManager, IShareData shareData, ImageGenerator imageGenerator)
+            : base(container, commandBarService, usageCounter, logger, errorSink)
+        {
+            ManuscriptData = manuscriptDataModel;
+            ManuscriptView = manuscriptViewModel;
+            StorageRepository = storageRepository;
+            ProgressTracker = progressTrackerController;
+            ImageGenerator = imageGenerator;
+        }
+
+        public ManuscriptDataModel ManuscriptData { get; }
+
+        public IManuscriptViewModel ManuscriptView { get; }
+
+        protected IStorageRepository StorageRepository { get; }
+
+        protected IProgressTrackerController ProgressTracker { get; }
+
+        protected ImageGenerator ImageGenerator { get; }
+
+        /// <summary>
+        /// The command bars of the active presentation, wrapped by the document.
+        /// </summary>
+        public override IReadOnlyList<ICommandBar> CommandBars =>
+            WrapCommandBars((ManuscriptView.ActivePresentationViewModel as ICommandBarSource)?.CommandBars ?? Array.Empty<ICommandBar>());
+
+        protected virtual IReadOnlyList<ICommandBar> WrapCommandBars(IReadOnlyList<ICommandBar> commandBars)
+        {
+            return commandBars;
+        }
+
+        protected virtual void OnDocumentAutoSavePropertiesChanged()
+        {
+        }
+
+        public virtual void StartAutoSave()
+        {
+        }
+
+        protected void NotifyCalculationDirtyChanged()
+        {
+            OnPropertyChanged(nameof(ManuscriptDataModel.IsCalculationDirty));
+        }
+
+        protected BitmapSource CreateThumbnail(Guid analysisId, AnalysisInformation information, out object presentationViewModel)
+        {
+            presentationViewModel = ManuscriptView.ActivePresentationViewModel;
+            return ImageGenerator.CreateImage(presentationViewModel);
+        }
+
+        protected Task Save(Stream stream, bool resetDirty, bool catchAndReportCalculationErrors, bool? embedInHouseSeries, CancellationToken cancellationToken)
+        {
+            var document = new XElement(Modules.AutoRecovery.AutoSaveXmlInfo.XmlNamespace + "document");
+            ManuscriptData.GenerateSnapshot().WriteAutoSaveXml(document);
+            document.Save(stream);
+            if (resetDirty)
+            {
+                ManuscriptData.IsManuscriptDirty = false;
+            }
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Saving to the storage server is a host service: the stand-in writes nothing.
+        /// </summary>
+        protected Task Save(Mri path, bool resetDocumentDirty, CancellationToken cancellationToken)
+        {
+            return Task.CompletedTask;
+        }
+    }
+
+    public interface IDocumentFactory
+    {
+        T Create<T>() where T : IDocument;
+    }
+
+    public interface IDocumentFactoryContainer
+    {
+        void Register(IDocumentFactoryRegistration factory);
+    }
+
+    public interface IDocumentFactoryRegistration
+    {
+        Type DocumentType { get; }
+
+        IDocument Create();
+    }
+
+    /// <summary>
+    /// Creates each document through the factory registered for its type.
+    /// </summary>
+    internal sealed class DocumentFactoryContainer : IDocumentFactory, IDocumentFactoryContainer
+    {
+        private readonly Dictionary<Type, IDocumentFactoryRegistration> m_factories = new Dictionary<Type, IDocumentFactoryRegistration>();
+
+        public void Register(IDocumentFactoryRegistration factory)
+        {
+            m_factories[factory.DocumentType] = factory;
+        }
+
+        public T Create<T>() where T : IDocument
+        {
+            return (T)m_factories[typeof(T)].Create();
+        }
+    }
+
+    /// <summary>
+    /// Each document gets a child container of the factory's container, where DoRegistration adds
+    /// the document and what belongs to it.
+    /// </summary>
+    public abstract class DocumentFactoryBase<T> : IDocumentFactoryRegistration
+        where T : IDocument
+    {
+        private readonly IUnityContainer m_container;
+
+        protected DocumentFactoryBase(IUnityContainer container)
+        {
+            m_container = container;
+        }
+
+        public Type DocumentType => typeof(T);
+
+        public IDocument Create()
+        {
+            var documentContainer = m_container.CreateChildContainer();
+            DoRegistration(documentContainer);
+            return documentContainer.Resolve<T>();
+        }
+
+        protected virtual void DoRegistration(IUnityContainer documentContainer)
+        {
+            documentContainer.RegisterSingleton<IResolver, UnityContainerAdapter>();
+            documentContainer.RegisterSingleton<T>();
+            documentContainer.RegisterType<DocumentHeaderInfo>(typeof(T).Name);
+        }
+    }
+
+    public abstract class ManuscriptDocumentFactory<T> : DocumentFactoryBase<T>
+        where T : IDocument
+    {
+        protected ManuscriptDocumentFactory(IUnityContainer container)
+            : base(container)
+        {
+        }
+
+        protected override void DoRegistration(IUnityContainer documentContainer)
+        {
+            base.DoRegistration(documentContainer);
+            documentContainer.RegisterSingleton<ManuscriptDataModel>();
+            documentContainer.RegisterSingleton<IManuscriptViewModel, ManuscriptViewModel>();
+        }
+    }
+
+    public abstract class PreviewBinderDocumentFactoryBase : DocumentFactoryBase<PreviewBinderDocument>
+    {
+        protected PreviewBinderDocumentFactoryBase(IUnityContainer container)
+            : base(container)
+        {
+        }
+
+        protected override void DoRegistration(IUnityContainer documentContainer)
+        {
+            base.DoRegistration(documentContainer);
+            documentContainer.RegisterSingleton<BinderSelection>();
+        }
+    }
+
+    public sealed class AnalyticsLinkDocumentFactory : ManuscriptDocumentFactory<AnalyticsLinkDocument>
+    {
+        public AnalyticsLinkDocumentFactory(IUnityContainer container)
+            : base(container)
+        {
+        }
+    }
+
+    public sealed class StyleSheetDocumentFactory : ManuscriptDocumentFactory<StyleSheetDocument>
+    {
+        public StyleSheetDocumentFactory(IUnityContainer container)
+            : base(container)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The document's own command bars come from its active presentation; the stand-in analytics
+    /// engine has none, so a manuscript view starts empty.
+    /// </summary>
+    internal sealed class ManuscriptViewModel : ViewModelBase, IManuscriptViewModel
+    {
+        private readonly ManuscriptDataModel m_data;
+        private Guid m_selectedAnalysisId;
+
+        public ManuscriptViewModel(ManuscriptDataModel data)
+        {
+            m_data = data;
+        }
+
+        public Guid SelectedAnalysisId
+        {
+            get => m_selectedAnalysisId;
+            set => UpdateProperty(ref m_selectedAnalysisId, value);
+        }
+
+        public AnalysisViewModel AnalysisTreeRoot { get; private set; }
+
+        public object ActivePresentationViewModel => null;
+
+        public bool ShowPresentationPropertiesCommandBar { get; set; }
+
+        public AnalysisViewInformation GetAnalysisInformation(Guid analysisId)
+        {
+            var information = m_data.GetAnalysisInformation(analysisId);
+            return information == null ? null : new AnalysisViewInformation { AnalysisName = information.AnalysisName };
+        }
+
+        public void InitializePresentation(bool keepNonMissingSelectedAnalysisId)
+        {
+            AnalysisTreeRoot = ToViewModel(m_data.AnalysisTreeRoot, null);
+            OnPropertyChanged(nameof(AnalysisTreeRoot));
+        }
+
+        private static AnalysisViewModel ToViewModel(AnalysisNode node, AnalysisViewModel parent)
+        {
+            if (node == null)
+            {
+                return null;
+            }
+
+            var viewModel = new AnalysisViewModel
+            {
+                AnalysisId = node.AnalysisId,
+                AnalysisInformation = new AnalysisViewInformation
+                {
+                    AnalysisName = node.AnalysisInformation.AnalysisName,
+                    OutputCapabilities = (OutputCapabilities)(int)node.AnalysisInformation.OutputCapabilities,
+                },
+                Parent = parent,
+            };
+            foreach (var child in node.Children)
+            {
+                viewModel.Children.Add(ToViewModel(child, viewModel));
+            }
+            return viewModel;
+        }
+    }
+
+    public sealed class PreviewBinderDocument : DocumentBase, IUpdatableFileDocument
+    {
+        public PreviewBinderDocument(IUnityContainer container, ICommandBarService commandBarService, IUsageCounter usageCounter, ILogger logger, IErrorSink errorSink,
+                                     IForeground foreground, IStorageRepository storageRepository)
+            : base(container, commandBarService, usageCounter, logger, errorSink)
+        {
+            DocumentChangeState = new WpfDocumentChangeState(foreground, storageRepository, IsPreview);
+        }
+
+        public override string DocumentType => nameof(PreviewBinderDocument);
+
+        public new WpfDocumentChangeState DocumentChangeState { get; }
+
+        public Mri Path { get; private set; }
+
+        public bool HasSource => Path != null;
+
+        public Func<IFileDocument, CloseMode, CancelResult> CloseRequestAction => null;
+
+        public void BeforeSave()
+        {
+        }
+
+        /// <summary>
+        /// A binder's content comes from the storage server, which the stand-in does not reach: the
+        /// document keeps only its path and name.
+        /// </summary>
+        public Task Open(Mri path, CancellationToken cancellationToken)
+        {
+            Path = path.WithoutQuery();
+            Name = path.FileNameWithoutExtension;
+            State = DocumentState.Loaded;
+            return Task.CompletedTask;
+        }
+
+        public bool IsLoadedFromPath(Mri path)
+        {
+            return path.WithoutQuery().Equals(Path);
+        }
+
+        public Task Store(Stream stream, bool resetDirty, bool catchAndReportCalculationErrors, bool? embedInHouseSeries, CancellationToken cancellationToken)
+        {
+            throw new NotSupportedException();
+        }
+    }
+
+    /// <summary>
+    /// The selected item of a binder's overview tree.
+    /// </summary>
+    public sealed class BinderSelection : ViewModelBase
+    {
+        private object m_selectedItem;
+
+        public object SelectedItem
+        {
+            get => m_selectedItem;
+            set => UpdateProperty(ref m_selectedItem, value);
+        }
+    }
+
+    public sealed class PreviewBinderDocumentViewModel : ViewModel<IView<PreviewBinderDocumentViewModel>>, IDocumentViewModel
+    {
+        public PreviewBinderDocumentViewModel(IView<PreviewBinderDocumentViewModel> view, PreviewBinderDocument document, BinderSelection selection)
+            : base(view)
+        {
+            view.Model = this;
+            Document = document;
+            Selection = selection;
+        }
+
+        public IDocument Document { get; }
+
+        public BinderSelection Selection { get; }
+
+        object IDocumentViewModel.View => View;
+    }
+
+    public sealed class AnalyticsLinkDocument : DataDocumentBase
+    {
+        public AnalyticsLinkDocument(bool isLink, IUnityContainer container, ManuscriptDataModel manuscriptDataModel, IManuscriptViewModel manuscriptViewModel, ICommandBarService commandBarService,
+                                     IUsageCounter usageCounter, ILogger logger, IErrorSink errorSink, IStorageRepository storageRepository, IProgressTrackerController progressTrackerController,
+                                     IStyleSheetController styleSheetController, ITemporaryFileManager temporaryFileManager, IShareData shareData, ImageGenerator imageGenerator)
+            : base(container, manuscriptDataModel, manuscriptViewModel, commandBarService, usageCounter, logger, errorSink, storageRepository, progressTrackerController,
+                   styleSheetController, temporaryFileManager, shareData, imageGenerator)
+        {
+        }
+
+        public override string DocumentType => nameof(AnalyticsLinkDocument);
+    }
+
+    public sealed class StyleSheetDocument : DataDocumentBase
+    {
+        public StyleSheetDocument(IUnityContainer container, ManuscriptDataModel manuscriptDataModel, IManuscriptViewModel manuscriptViewModel, ICommandBarService commandBarService,
+                                  IUsageCounter usageCounter, ILogger logger, IErrorSink errorSink, IStorageRepository storageRepository, IProgressTrackerController progressTrackerController,
+                                  IStyleSheetController styleSheetController, ITemporaryFileManager temporaryFileManager, IShareData shareData, ImageGenerator imageGenerator)
+            : base(container, manuscriptDataModel, manuscriptViewModel, commandBarService, usageCounter, logger, errorSink, storageRepository, progressTrackerController,
+                   styleSheetController, temporaryFileManager, shareData, imageGenerator)
+        {
+        }
+
+        public override string DocumentType => nameof(StyleSheetDocument);
+    }
+
+    public interface IDocumentManager
+    {
+        IFileDocument GetOpenDocument(Mri path);
+
+        void OpenDocument(IFileDocument document, Guid presentationId);
+    }
+
+    /// <summary>
+    /// Finds open documents by path and brings one forward at a presentation.
+    /// </summary>
+    public sealed class DocumentManager : IDocumentManager
+    {
+        private readonly IDocumentCollection m_documents;
+
+        public DocumentManager(IDocumentCollection documents, IResolver resolver)
+        {
+            m_documents = documents;
+        }
+
+        public IFileDocument GetOpenDocument(Mri path)
+        {
+            return m_documents.OfType<IFileDocument>().FirstOrDefault(document => document.IsLoadedFromPath(path))
+                   ?? throw new InvalidOperationException($"'{path}' is not open.");
+        }
+
+        public void OpenDocument(IFileDocument document, Guid presentationId)
+        {
+            if (document is DataDocumentBase dataDocument)
+            {
+                dataDocument.ManuscriptView.SelectedAnalysisId = presentationId;
+            }
+            document.ShowInDocumentList = true;
+            m_documents.ActiveDocument = document;
+        }
+
+        /// <summary>
+        /// Lets go of the documents opened for links; the stand-in opens none.
+        /// </summary>
+        public void Clear()
+        {
+        }
+    }
+
+    public enum DocumentChangeStatus
+    {
+        None,
+        Updated,
+        Replaced,
+        Renamed,
+        Moved,
+        Deleted,
+    }
+
+    public sealed class TextState
+    {
+        public TextState(string dismissToolTip, string executeToolTip, string message, string shortMessage)
+        {
+            DismissToolTip = dismissToolTip;
+            ExecuteToolTip = executeToolTip;
+            Message = message;
+            ShortMessage = shortMessage;
+        }
+
+        public string DismissToolTip { get; }
+
+        public string ExecuteToolTip { get; }
+
+        public string Message { get; }
+
+        public string ShortMessage { get; }
+    }
+
+    /// <summary>
+    /// The change banner of a document whose file changed in storage: its state, new path and texts.
+    /// </summary>
+    public class WpfDocumentChangeState : ViewModelBase
+    {
+        protected readonly IStorageRepository m_storageRepository;
+        private DocumentChangeStatus m_state;
+        private TextState m_text;
+
+        public WpfDocumentChangeState(IForeground foreground, IStorageRepository storageRepository, bool isPreview)
+        {
+            m_storageRepository = storageRepository;
+            IsPreview = isPreview;
+        }
+
+        public bool IsPreview { get; set; }
+
+        /// <summary>
+        /// The document whose file the banner watches, once it is attached; the stand-in's storage
+        /// sends no changes to watch for.
+        /// </summary>
+        protected IFileDocument Document { get; set; }
+
+        public DocumentChangeStatus State
+        {
+            get => m_state;
+            private set => UpdateProperty(ref m_state, value);
+        }
+
+        public Mri NewPath { get; private set; }
+
+        public TextState Text
+        {
+            get => m_text;
+            private set => UpdateProperty(ref m_text, value);
+        }
+
+        protected virtual DateTimeOffset? LastModified => null;
+
+        public void Dismiss()
+        {
+            NewPath = null;
+            Text = null;
+            State = DocumentChangeStatus.None;
+        }
+
+        public virtual void DismissByUser()
+        {
+            Dismiss();
+        }
+
+        public virtual void Execute()
+        {
+        }
+
+        protected virtual Task HandleDocumentChanged(ItemUpdatedPayload payload)
+        {
+            return Task.CompletedTask;
+        }
+
+        protected Task SetState(DocumentChangeStatus state, Mri newPath, TextState textState, TextState textStateModified)
+        {
+            NewPath = newPath;
+            Text = IsPreview ? null : textState;
+            State = state;
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// The file's metadata, and " by" with the name of who saved it last when it is known.
+        /// </summary>
+        protected async Task<(string LastSavedBy, FileMetadata Meta)> GetMetaDataAndLastSavedBy(Mri path)
+        {
+            if (path == null)
+            {
+                return (string.Empty, null);
+            }
+
+            var meta = (await m_storageRepository.ReadFileItem(path, CancellationToken.None).ConfigureAwait(false)).Metadata;
+            return (string.IsNullOrEmpty(meta?.LastModifiedBy) ? string.Empty : " by " + meta.LastModifiedBy, meta);
+        }
+    }
+
+    public interface IDocumentCalculator
+    {
+        void Run();
+    }
+
+    /// <summary>
+    /// Recalculates the documents of its activity in the background; the stand-in analytics engine
+    /// calculates nothing.
+    /// </summary>
+    public sealed class DocumentCalculator : IDocumentCalculator
+    {
+        public void Run()
+        {
+        }
+    }
+
+    /// <summary>
+    /// Watches the open documents' files in storage; the stand-in storage sends no changes.
+    /// </summary>
+    public sealed class OpenDocumentWatcher
+    {
+        public OpenDocumentWatcher(IDocumentCollection documents, IStorageRepository storageRepository)
+        {
+        }
+    }
+
+    public interface IAnalyticsDocumentState
+    {
+    }
+
+    public sealed class AnalyticsDocumentSettings : AutoSaveSettingsViewModel, IAnalyticsDocumentState
+    {
+        public AnalyticsDocumentSettings(ILogger logger, IErrorSink errorSink, Settings2.ISettingsMetadata metadata, Settings2.ISettingsSource settingsSource)
+            : base(logger, errorSink, metadata, settingsSource, true)
+        {
+        }
+    }
+
+    public interface ICalculationDocumentFactory
+    {
+    }
+
+    public sealed class DocumentFactoryWrapper : ICalculationDocumentFactory
+    {
+        public DocumentFactoryWrapper(IDocumentFactory documentFactory)
+        {
+        }
+    }
+
+    public interface IUndoUnit
+    {
+        string Name { get; }
+
+        void Undo();
+
+        void Redo();
+    }
+
+    public interface IUndoGroupUnit : IUndoUnit
+    {
+        void Add(IUndoUnit unit);
+    }
+
+    public interface IUndoManager
+    {
+        bool HasUndoUnits { get; }
+
+        bool HasRedoUnits { get; }
+
+        IEnumerable<IUndoUnit> Undoable { get; }
+
+        IEnumerable<IUndoUnit> Redoable { get; }
+
+        IUndoGroupUnit CreateNewGroup(string name);
+
+        void Add(IUndoUnit unit);
+
+        void Close(IUndoGroupUnit group, bool commit);
+
+        void UndoTo(IUndoUnit unit);
+
+        void RedoTo(IUndoUnit unit);
+    }
+
+    /// <summary>
+    /// Undo and redo stacks, newest first. Units added while a group is open go into the group.
+    /// </summary>
+    internal sealed class UndoManager : IUndoManager
+    {
+        private readonly Stack<IUndoUnit> m_undoable = new Stack<IUndoUnit>();
+        private readonly Stack<IUndoUnit> m_redoable = new Stack<IUndoUnit>();
+        private UndoGroup m_openGroup;
+
+        public bool HasUndoUnits => m_undoable.Count > 0;
+
+        public bool HasRedoUnits => m_redoable.Count > 0;
+
+        public IEnumerable<IUndoUnit> Undoable => m_undoable;
+
+        public IEnumerable<IUndoUnit> Redoable => m_redoable;
+
+        public IUndoGroupUnit CreateNewGroup(string name)
+        {
+            return m_openGroup = new UndoGroup(name);
+        }
+
+        public void Add(IUndoUnit unit)
+        {
+            if (m_openGroup != null && !ReferenceEquals(unit, m_openGroup))
+            {
+                m_openGroup.Add(unit);
+                return;
+            }
+
+            m_undoable.Push(unit);
+            m_redoable.Clear();
+        }
+
+        public void Close(IUndoGroupUnit group, bool commit)
+        {
+            m_openGroup = null;
+            if (commit)
+            {
+                Add(group);
+            }
+        }
+
+        public void UndoTo(IUndoUnit unit)
+        {
+            while (m_undoable.Count > 0)
+            {
+                var undone = m_undoable.Pop();
+                undone.Undo();
+                m_redoable.Push(undone);
+                if (ReferenceEquals(undone, unit))
+                {
+                    return;
+                }
+            }
+        }
+
+        public void RedoTo(IUndoUnit unit)
+        {
+            while (m_redoable.Count > 0)
+            {
+                var redone = m_redoable.Pop();
+                redone.Redo();
+                m_undoable.Push(redone);
+                if (ReferenceEquals(redone, unit))
+                {
+                    return;
+                }
+            }
+        }
+
+        private sealed class UndoGroup : IUndoGroupUnit
+        {
+            private readonly List<IUndoUnit> m_units = new List<IUndoUnit>();
+
+            public UndoGroup(string name)
+            {
+                Name = name;
+            }
+
+            public string Name { get; }
+
+            public void Add(IUndoUnit unit) => m_units.Add(unit);
+
+            public void Undo() => Enumerable.Reverse(m_units).ToList().ForEach(unit => unit.Undo());
+
+            public void Redo() => m_units.ForEach(unit => unit.Redo());
+        }
+    }
+
+    public interface ISendDocumentAsEmailController
+    {
+        bool CanSend { get; }
+
+        void SendDocument(string localPath, string fileName);
+
+        void SendDocument(ISaveDocumentCopy document, string extension);
+    }
+
+    /// <summary>
+    /// E-mail is a host service: the stand-in has no mail client to send with.
+    /// </summary>
+    internal sealed class SendDocumentAsEmailController : ISendDocumentAsEmailController
+    {
+        public bool CanSend => false;
+
+        public void SendDocument(string localPath, string fileName)
+        {
+        }
+
+        public void SendDocument(ISaveDocumentCopy document, string extension)
+        {
+        }
+    }
+}

@@ -1,0 +1,138 @@
+// Stand-in for the framework's Belnetor.Framework.WpfClient.Modules.StyleSheet namespace; not the real code.
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using Belnetor.Framework.AnalyticsProperties;
+using Belnetor.Framework.AnalyticsProperties.Stylesheet;
+using Belnetor.Framework.Browse.Actions;
+using Belnetor.Framework.Common;
+using Belnetor.Framework.Common.Logging;
+using Belnetor.Framework.UsageStatistics;
+using Belnetor.Framework.WpfClient.Activities;
+using Belnetor.Framework.WpfClient.BarChart;
+using Belnetor.Framework.WpfClient.Chart;
+using Belnetor.Framework.WpfClient.Controls;
+using Belnetor.Framework.WpfClient.Documents;
+using Belnetor.Framework.WpfClient.Infrastructure;
+using Belnetor.Framework.WpfClient.PieChart;
+using Belnetor.Framework.WpfClient.ViewModels;
+using Belnetor.Framework.WpfClient.ViewModels.StyleSheet;
+
+namespace Belnetor.Framework.WpfClient.Modules.StyleSheet
+{
+    public interface IStyleSheetController
+    {
+    }
+
+    internal sealed class StyleSheetController : IStyleSheetController
+    {
+    }
+
+    public interface IStyleSheetState
+    {
+    }
+
+    internal sealed class StyleSheetState : IStyleSheetState
+    {
+    }
+
+    public interface IMostRecentlyUsedStyleSheetService
+    {
+        IEnumerable<ValueDescription<Mri, string>> StyleSheets { get; }
+    }
+
+    /// <summary>
+    /// The style sheets saved last; the list raises its changes.
+    /// </summary>
+    internal sealed class MostRecentlyUsedStyleSheetService : IMostRecentlyUsedStyleSheetService
+    {
+        public IEnumerable<ValueDescription<Mri, string>> StyleSheets { get; } = new ObservableCollection<ValueDescription<Mri, string>>();
+    }
+
+    /// <summary>
+    /// The documents that a style sheet can be applied to as well.
+    /// </summary>
+    public abstract class ListDataDocumentsBase
+    {
+        public abstract List<DataDocumentBase> ProvideOtherDocsToApplyStyles(IManuscriptViewModel exceptMe);
+    }
+
+    /// <summary>
+    /// The style sheet editor: each new style sheet opens as a document of its own.
+    /// </summary>
+    public abstract class StyleSheetActivityBase : DocumentActivityBase
+    {
+        protected StyleSheetActivityBase(IResolver resolver, IActionSource actionSource, IDocumentCollection documentCollection, IShowHelpTopic showHelpTopic, IUsageCounter usageCounter,
+                                         IErrorSink errorSink, ICommandBarService commandBarService, IProgressTrackerController progressTrackerController, IStyleSheetState styleSheetState,
+                                         IMostRecentlyUsedStyleSheetService styleSheetMru, IStyleSheetController controller)
+            : base(resolver, "Style sheet", null, documentCollection, commandBarService)
+        {
+            UsageCounter = usageCounter;
+        }
+
+        /// <summary>
+        /// The start of the names under which this activity counts its usage.
+        /// </summary>
+        protected abstract string CounterRoot { get; }
+
+        protected IUsageCounter UsageCounter { get; }
+
+        protected abstract void Activate();
+
+        public virtual object CreateMenu()
+        {
+            return null;
+        }
+
+        public virtual object CreateToolBar()
+        {
+            return null;
+        }
+
+        public Task CreateNew(AnalysisStyleSheetSource source)
+        {
+            var document = Resolver.Resolve<IDocumentFactory>().Create<StyleSheetDocument>();
+            Documents.Add(document);
+            Documents.ActiveDocument = document;
+            UsageCounter.Increment(CounterRoot + "StyleSheet.CreateNew");
+            Activate();
+            return Task.CompletedTask;
+        }
+    }
+
+    public sealed class StyleSheetDocumentView : GenericView<StyleSheetDocumentViewModel>
+    {
+    }
+
+    public sealed class StyleSheetCalendarChartViewModel : CalendarChartViewModel
+    {
+        public StyleSheetCalendarChartViewModel(ILogger logger, IErrorSink errorSink, ChartViewPropertiesDependencies baseDependencies, CalendarScatterChartViewModelDependencies dependencies)
+            : base(logger, errorSink, baseDependencies, dependencies)
+        {
+        }
+    }
+
+    public sealed class StyleSheetScatterChartViewModel : ScatterChartViewModel
+    {
+        public StyleSheetScatterChartViewModel(ILogger logger, IErrorSink errorSink, ChartViewPropertiesDependencies baseDependencies, CalendarScatterChartViewModelDependencies dependencies)
+            : base(logger, errorSink, baseDependencies, dependencies)
+        {
+        }
+    }
+
+    public sealed class StyleSheetCalendarBarChartViewModel : CalendarBarChartViewModel
+    {
+        public StyleSheetCalendarBarChartViewModel(ILogger logger, IErrorSink errorSink, BarChartViewPropertiesDependencies dependencies, BarChartViewModelDependencies viewModelDependencies)
+            : base(logger, errorSink, dependencies, viewModelDependencies)
+        {
+        }
+    }
+
+    public sealed class StyleSheetCalendarPieChartViewModel : CalendarPieChartViewModel
+    {
+        public StyleSheetCalendarPieChartViewModel(ILogger logger, IErrorSink errorSink, PieChartViewPropertiesDependencies dependencies, PieChartViewModelDependencies viewModelDependencies)
+            : base(logger, errorSink, dependencies, viewModelDependencies)
+        {
+        }
+    }
+}
