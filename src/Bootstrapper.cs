@@ -189,6 +189,7 @@ public sealed class Bootstrapper : ClientBootstrapper<ApplicationInformation, Ap
         Container.RegisterSingleton<IBinderWindowConfiguration, ViewerBinderWindowConfiguration>();
         Container.RegisterSingleton<IFileRepositoryFilter, ViewerFileRepositoryFilter>();
         Container.RegisterSingleton<IChartPermissions, ViewerChartPermissions>();
+        Container.RegisterSingleton<IHelpUriProvider, ViewerHelpUriProvider>();
         Container.RegisterSingleton<IApplicationCapabilities, ApplicationCapabilities>();
         Container.RegisterType<ListDataDocumentsBase, DocumentsToApplyStylesheetProvider>();
     }

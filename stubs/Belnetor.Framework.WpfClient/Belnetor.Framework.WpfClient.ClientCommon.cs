@@ -105,9 +105,10 @@ namespace Belnetor.Framework.WpfClient.ClientCommon
         {
             Container = new UnityContainer();
             Container.RegisterSingleton<IResolver, UnityContainerAdapter>();
+            Container.RegisterSingleton<ILogger, Logging.Log4Net.Log4NetLogger>();
             Resolver = Container.Resolve<IResolver>();
-            ConfigureContainer();
             Logger = Container.Resolve<ILogger>();
+            ConfigureContainer();
             ConfigureSettings(Container.Resolve<ISettingsRepository>(), new ClientConfigurator());
 
             var moduleAccess = new UnityContainerAdapter(Container);
@@ -127,7 +128,6 @@ namespace Belnetor.Framework.WpfClient.ClientCommon
         /// </summary>
         protected virtual void ConfigureContainer()
         {
-            Container.RegisterSingleton<ILogger, Logging.Log4Net.Log4NetLogger>();
             Container.RegisterSingleton<IErrorSink, ErrorSink>();
             Container.RegisterSingleton<UsageStatistics.IUsageCounter, UsageStatistics.UsageCounter>();
             Container.RegisterSingleton<IResetManager, ResetManager>();

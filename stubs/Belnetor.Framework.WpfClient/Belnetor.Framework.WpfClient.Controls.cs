@@ -78,14 +78,19 @@ namespace Belnetor.Framework.WpfClient.Controls
         {
             Logger = logger;
             ResetManager = resetManager;
-            AddHandler(CommandManager.PreviewExecutedEvent, new ExecutedRoutedEventHandler((_, e) => Model?.PreviewExecute(e)));
-            AddHandler(CommandManager.ExecutedEvent, new ExecutedRoutedEventHandler((_, e) => Model?.Execute(e)));
-            AddHandler(CommandManager.CanExecuteEvent, new CanExecuteRoutedEventHandler((_, e) => Model?.CanExecute(e)));
+            AddHandler(CommandManager.PreviewExecutedEvent, new ExecutedRoutedEventHandler((_, e) => { if (IsModelReady) Model.PreviewExecute(e); }));
+            AddHandler(CommandManager.ExecutedEvent, new ExecutedRoutedEventHandler((_, e) => { if (IsModelReady) Model.Execute(e); }));
+            AddHandler(CommandManager.CanExecuteEvent, new CanExecuteRoutedEventHandler((_, e) => { if (IsModelReady) Model.CanExecute(e); }));
         }
 
         protected ILogger Logger { get; }
 
         protected IResetManager ResetManager { get; }
+
+        /// <summary>
+        /// Routed commands reach the model once the start has completed.
+        /// </summary>
+        private bool IsModelReady => Model != null && ResetManager.IsInitializationCompleted;
 
         public TModel Model
         {

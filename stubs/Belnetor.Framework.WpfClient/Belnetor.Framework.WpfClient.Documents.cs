@@ -408,7 +408,6 @@ namespace Belnetor.Framework.WpfClient.Documents
         {
             documentContainer.RegisterSingleton<IResolver, UnityContainerAdapter>();
             documentContainer.RegisterSingleton<T>();
-            documentContainer.RegisterType<DocumentHeaderInfo>(typeof(T).Name);
         }
     }
 
@@ -459,8 +458,8 @@ namespace Belnetor.Framework.WpfClient.Documents
     }
 
     /// <summary>
-    /// The document's own command bars come from its active presentation; the stand-in analytics
-    /// engine has none, so a manuscript view starts empty.
+    /// The view of a manuscript: its analysis tree follows the data model's. The stand-in analytics
+    /// engine shows no presentation.
     /// </summary>
     internal sealed class ManuscriptViewModel : ViewModelBase, IManuscriptViewModel
     {
@@ -470,6 +469,7 @@ namespace Belnetor.Framework.WpfClient.Documents
         public ManuscriptViewModel(ManuscriptDataModel data)
         {
             m_data = data;
+            data.ManuscriptDataChanged += (o, e) => InitializePresentation(true);
         }
 
         public Guid SelectedAnalysisId
