@@ -1,6 +1,7 @@
 // Stand-in for the framework's Belnetor.Framework.FileStorage namespace; not the real code.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Belnetor.Framework.Common;
@@ -91,7 +92,8 @@ namespace Belnetor.Framework.FileStorage
 
         public Task<IDirectoryItem> GetDirectoryItem(Mri path, CachePreference cachePreference)
         {
-            return Task.FromResult<IDirectoryItem>(new DirectoryItem(path.ToString()));
+            var segments = path.ToString().Split("://").Last().Split('/', '\\');
+            return Task.FromResult<IDirectoryItem>(new DirectoryItem(segments.Skip(path.IsLocal ? 0 : 1).FirstOrDefault()));
         }
 
         public bool TryResolveLocalPath(Mri path, out string localPath)

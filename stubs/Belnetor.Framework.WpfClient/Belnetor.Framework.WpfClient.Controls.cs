@@ -76,14 +76,11 @@ namespace Belnetor.Framework.WpfClient.Controls
     {
         protected ClientShellWindow(ILogger logger, IEventAgency eventAgency, IResetManager resetManager)
         {
-            Logger = logger;
             ResetManager = resetManager;
             AddHandler(CommandManager.PreviewExecutedEvent, new ExecutedRoutedEventHandler((_, e) => { if (IsModelReady) Model.PreviewExecute(e); }));
             AddHandler(CommandManager.ExecutedEvent, new ExecutedRoutedEventHandler((_, e) => { if (IsModelReady) Model.Execute(e); }));
             AddHandler(CommandManager.CanExecuteEvent, new CanExecuteRoutedEventHandler((_, e) => { if (IsModelReady) Model.CanExecute(e); }));
         }
-
-        protected ILogger Logger { get; }
 
         protected IResetManager ResetManager { get; }
 

@@ -43,11 +43,14 @@ namespace Belnetor.Framework.WpfClient.Documents
         FinalClose,
     }
 
+    /// <summary>
+    /// A document that has loaded is in the normal state.
+    /// </summary>
     public enum DocumentState
     {
-        Normal,
+        Normal = 0,
+        Loaded = Normal,
         Loading,
-        Loaded,
         LoadingError,
     }
 
@@ -94,9 +97,9 @@ namespace Belnetor.Framework.WpfClient.Documents
         WpfDocumentChangeState DocumentChangeState { get; }
     }
 
-    public interface IDataFileDocument : IFileDocument
+    public interface IDataFileDocument
     {
-        new IResolver Resolver { get; }
+        IResolver Resolver { get; }
 
         ManuscriptDataModel ManuscriptData { get; }
     }
@@ -176,10 +179,9 @@ namespace Belnetor.Framework.WpfClient.Documents
         private DocumentState m_state;
         private string m_errorMessage;
 
-        protected DocumentBase(IUnityContainer container, ICommandBarService commandBarService, IUsageCounter usageCounter, ILogger logger, IErrorSink errorSink)
+        protected DocumentBase(IUnityContainer container, IUsageCounter usageCounter, ILogger logger, IErrorSink errorSink)
         {
             Resolver = new UnityContainerAdapter(container);
-            CommandBarService = commandBarService;
             UsageCounter = usageCounter;
             Logger = logger;
             ErrorSink = errorSink;
@@ -244,8 +246,6 @@ namespace Belnetor.Framework.WpfClient.Documents
 
         protected IUsageCounter UsageCounter { get; }
 
-        protected ICommandBarService CommandBarService { get; }
-
         protected void AddHandler(ICommand command, Action<object> execute, Func<object, bool> canExecute = null)
         {
             m_commandHelper.AddHandler(command, execute, canExecute);
@@ -276,7 +276,7 @@ namespace Belnetor.Framework.WpfClient.Documents
         protected DataDocumentBase(IUnityContainer container, ManuscriptDataModel manuscriptDataModel, IManuscriptViewModel manuscriptViewModel, ICommandBarService commandBarService,
                                    IUsageCounter usageCounter, ILogger logger, IErrorSink errorSink, IStorageRepository storageRepository, IProgressTrackerController progressTrackerController,
                                    IStyleSheetController styleSheetController, ITemporaryFileManager temporaryFileManager, IShareData shareData, ImageGenerator imageGenerator)
-            : base(container, commandBarService, usageCounter, logger, errorSink)
+            : base(container, usageCounter, logger, errorSink)
         {
             ManuscriptData = manuscriptDataModel;
             ManuscriptView = manuscriptViewModel;
@@ -486,8 +486,7 @@ namespace Belnetor.Framework.WpfClient.Documents
 
         public AnalysisViewInformation GetAnalysisInformation(Guid analysisId)
         {
-            var information = m_data.GetAnalysisInformation(analysisId);
-            return information == null ? null : new AnalysisViewInformation { AnalysisName = information.AnalysisName };
+            return ToViewInformation(m_data.GetAnalysisInformation(analysisId));
         }
 
         public void InitializePresentation(bool keepNonMissingSelectedAnalysisId)
@@ -506,11 +505,7 @@ namespace Belnetor.Framework.WpfClient.Documents
             var viewModel = new AnalysisViewModel
             {
                 AnalysisId = node.AnalysisId,
-                AnalysisInformation = new AnalysisViewInformation
-                {
-                    AnalysisName = node.AnalysisInformation.AnalysisName,
-                    OutputCapabilities = (OutputCapabilities)(int)node.AnalysisInformation.OutputCapabilities,
-                },
+                AnalysisInformation = ToViewInformation(node.AnalysisInformation),
                 Parent = parent,
             };
             foreach (var child in node.Children)
@@ -519,20 +514,26 @@ namespace Belnetor.Framework.WpfClient.Documents
             }
             return viewModel;
         }
+
+        private static AnalysisViewInformation ToViewInformation(AnalysisInformation information)
+        {
+            return information == null ? null : new AnalysisViewInformation
+            {
+                AnalysisName = information.AnalysisName,
+                OutputCapabilities = (OutputCapabilities)(int)information.OutputCapabilities,
+            };
+        }
     }
 
     public sealed class PreviewBinderDocument : DocumentBase, IUpdatableFileDocument
     {
-        public PreviewBinderDocument(IUnityContainer container, ICommandBarService commandBarService, IUsageCounter usageCounter, ILogger logger, IErrorSink errorSink,
-                                     IForeground foreground, IStorageRepository storageRepository)
-            : base(container, commandBarService, usageCounter, logger, errorSink)
+        public PreviewBinderDocument(IUnityContainer container, IUsageCounter usageCounter, ILogger logger, IErrorSink errorSink, IForeground foreground, IStorageRepository storageRepository)
+            : base(container, usageCounter, logger, errorSink)
         {
             DocumentChangeState = new WpfDocumentChangeState(foreground, storageRepository, IsPreview);
         }
 
         public override string DocumentType => nameof(PreviewBinderDocument);
-
-        public new WpfDocumentChangeState DocumentChangeState { get; }
 
         public Mri Path { get; private set; }
 
@@ -677,33 +678,23 @@ namespace Belnetor.Framework.WpfClient.Documents
         Deleted,
     }
 
+    /// <summary>
+    /// The texts of a change banner.
+    /// </summary>
     public sealed class TextState
     {
         public TextState(string dismissToolTip, string executeToolTip, string message, string shortMessage)
         {
-            DismissToolTip = dismissToolTip;
-            ExecuteToolTip = executeToolTip;
-            Message = message;
-            ShortMessage = shortMessage;
         }
-
-        public string DismissToolTip { get; }
-
-        public string ExecuteToolTip { get; }
-
-        public string Message { get; }
-
-        public string ShortMessage { get; }
     }
 
     /// <summary>
-    /// The change banner of a document whose file changed in storage: its state, new path and texts.
+    /// The change banner of a document whose file changed in storage: its state and new path.
     /// </summary>
     public class WpfDocumentChangeState : ViewModelBase
     {
         protected readonly IStorageRepository m_storageRepository;
         private DocumentChangeStatus m_state;
-        private TextState m_text;
 
         public WpfDocumentChangeState(IForeground foreground, IStorageRepository storageRepository, bool isPreview)
         {
@@ -727,18 +718,11 @@ namespace Belnetor.Framework.WpfClient.Documents
 
         public Mri NewPath { get; private set; }
 
-        public TextState Text
-        {
-            get => m_text;
-            private set => UpdateProperty(ref m_text, value);
-        }
-
         protected virtual DateTimeOffset? LastModified => null;
 
         public void Dismiss()
         {
             NewPath = null;
-            Text = null;
             State = DocumentChangeStatus.None;
         }
 
@@ -759,7 +743,6 @@ namespace Belnetor.Framework.WpfClient.Documents
         protected Task SetState(DocumentChangeStatus state, Mri newPath, TextState textState, TextState textStateModified)
         {
             NewPath = newPath;
-            Text = IsPreview ? null : textState;
             State = state;
             return Task.CompletedTask;
         }

@@ -105,13 +105,7 @@ namespace Belnetor.Framework.WpfClient
         protected MainMenuViewModelBase(TView view, IResolver resolver, IMainViewProperties mainViewProperties)
             : base(view)
         {
-            Resolver = resolver;
-            MainViewProperties = mainViewProperties;
         }
-
-        public IResolver Resolver { get; }
-
-        public IMainViewProperties MainViewProperties { get; }
     }
 
     public sealed record DocumentBrowserNavigateToDirectoryEvent(Mri Path);

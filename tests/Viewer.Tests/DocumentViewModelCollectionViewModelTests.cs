@@ -35,7 +35,7 @@ namespace Belnetor.Viewer.Tests
         private PreviewBinderDocument NewDocument(string name = null)
         {
             var documentContainer = m_container.CreateChildContainer();
-            var document = new PreviewBinderDocument(documentContainer, null, null, null, null, null, null) { Name = name };
+            var document = new PreviewBinderDocument(documentContainer, null, null, null, null, null) { Name = name };
             documentContainer.RegisterInstance(document);
             documentContainer.RegisterSingleton<BinderSelection>();
             return document;
