@@ -19,7 +19,6 @@ namespace Belnetor.Viewer.Activities
         private readonly string m_namePrefix;
         private readonly IDocumentCollection m_documents;
         private readonly HashSet<IDocument> m_joined = new HashSet<IDocument>();
-        private readonly Dictionary<IDocument, IDocumentViewModel> m_viewModels = new Dictionary<IDocument, IDocumentViewModel>();
         private int m_nameCounter;
         private IDocumentViewModel m_activeDocumentViewModel;
 
@@ -91,19 +90,9 @@ namespace Belnetor.Viewer.Activities
         /// </summary>
         private void Synchronize()
         {
-            var shown = m_documents.Where(d => d.ShowInDocumentList).ToList();
-
-            foreach (var document in m_viewModels.Keys.Except(shown).ToList())
-            {
-                m_viewModels.Remove(document);
-            }
-
-            foreach (var document in shown.Where(d => !m_viewModels.ContainsKey(d)))
-            {
-                m_viewModels[document] = document.Resolver.Resolve<IDocumentViewModel>(document.DocumentType);
-            }
-
-            var wanted = shown.Select(d => m_viewModels[d]).ToList();
+            var wanted = m_documents.Where(d => d.ShowInDocumentList)
+                                    .Select(d => FindViewModel(d) ?? d.Resolver.Resolve<IDocumentViewModel>(d.DocumentType))
+                                    .ToList();
             foreach (var viewModel in DocumentViewModels.Except(wanted).ToList())
             {
                 DocumentViewModels.Remove(viewModel);
@@ -128,8 +117,12 @@ namespace Belnetor.Viewer.Activities
         private void UpdateActiveDocumentViewModel()
         {
             var active = m_documents.ActiveDocument;
-            var viewModel = active != null && m_viewModels.TryGetValue(active, out var found) ? found : null;
-            UpdateProperty(ref m_activeDocumentViewModel, viewModel, nameof(ActiveDocumentViewModel));
+            UpdateProperty(ref m_activeDocumentViewModel, active == null ? null : FindViewModel(active), nameof(ActiveDocumentViewModel));
+        }
+
+        private IDocumentViewModel FindViewModel(IDocument document)
+        {
+            return DocumentViewModels.FirstOrDefault(v => ReferenceEquals(v.Document, document));
         }
     }
 }
