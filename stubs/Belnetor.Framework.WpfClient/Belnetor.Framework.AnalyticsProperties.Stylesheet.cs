@@ -32,12 +32,6 @@ namespace Belnetor.Framework.AnalyticsProperties.Stylesheet
     {
         public AnalysisStyleSheetSource(AnalysisStyleSheet styleSheet, string analysisName)
         {
-            StyleSheet = styleSheet;
-            AnalysisName = analysisName;
         }
-
-        public AnalysisStyleSheet StyleSheet { get; }
-
-        public string AnalysisName { get; }
     }
 }

@@ -7,11 +7,8 @@ namespace Belnetor.Framework.Common.Entities
 
         public SeriesName(string name, bool isInHouse)
         {
-            Name = name;
             m_isInHouse = isInHouse;
         }
-
-        public string Name { get; }
 
         /// <summary>
         /// In-house series are the user's own, not the data provider's.

@@ -9,13 +9,7 @@ namespace Belnetor.Framework.WpfClient.Modules.FileStore
     {
         public DialogFilter(string description, string extensions)
         {
-            Description = description;
-            Extensions = extensions;
         }
-
-        public string Description { get; }
-
-        public string Extensions { get; }
     }
 
     public interface IFileStoreController
