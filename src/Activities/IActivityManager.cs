@@ -18,10 +18,6 @@ namespace Belnetor.Viewer.Activities
 
         void Activate(int index);
 
-        void RegisterLinkTarget(ILinkTarget linkTarget);
-
-        void Open(IReadOnlyCollection<Mri> links, string linkType);
-
         void OpenShell(IReadOnlyCollection<Mri> links);
 
         void InitializationDone();

@@ -54,7 +54,17 @@ namespace Belnetor.Framework.WpfClient.Activities
 
         void RegisterActivity(IActivityViewModel activityViewModel);
 
+        /// <summary>
+        /// Adds a target that the links opened through the register are offered to.
+        /// </summary>
+        void RegisterLinkTarget(ILinkTarget linkTarget);
+
         void Activate(string activity);
+
+        /// <summary>
+        /// Offers the links to the activities and link targets; linkType names them in messages.
+        /// </summary>
+        void Open(IReadOnlyCollection<Mri> links, string linkType);
     }
 
     public interface IActiveDocumentProvider

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
+using Belnetor.Framework.Common;
 using Belnetor.Framework.WpfClient;
 using Belnetor.Framework.WpfClient.Activities;
 using Belnetor.Framework.WpfClient.Modules.DocumentBrowser.ViewModels;
@@ -23,6 +24,14 @@ namespace Belnetor.Viewer.Tests
             public IActivityViewModel SelectedActivity => null;
 
             public void RegisterActivity(IActivityViewModel activityViewModel)
+            {
+            }
+
+            public void RegisterLinkTarget(ILinkTarget linkTarget)
+            {
+            }
+
+            public void Open(IReadOnlyCollection<Mri> links, string linkType)
             {
             }
 
