@@ -1,9 +1,12 @@
 // Stand-in for the framework's Belnetor.Framework.Settings2 namespace; not the real code.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using Belnetor.Framework.Common;
 using Belnetor.Framework.Common.Logging;
 using Unity;
@@ -61,17 +64,25 @@ namespace Belnetor.Framework.Settings2
     }
 
     /// <summary>
-    /// The framework keeps settings under a registry key; the stand-in keeps them in memory for the
-    /// session, one store per key.
+    /// The framework keeps settings under a registry key; the stand-in keeps them in a file of its
+    /// own, at the key's path under the user's local application data folder. The file is read when
+    /// the source is created and written when a value is set; values are stored as text.
     /// </summary>
     public sealed class RegistrySettingsSource : ISettingsSource
     {
-        private static readonly ConcurrentDictionary<string, ConcurrentDictionary<string, object>> Stores = new ConcurrentDictionary<string, ConcurrentDictionary<string, object>>();
-        private readonly ConcurrentDictionary<string, object> m_values;
+        private readonly string m_file;
+        private readonly Dictionary<string, object> m_values = new Dictionary<string, object>();
 
         public RegistrySettingsSource(string key)
         {
-            m_values = Stores.GetOrAdd(key, _ => new ConcurrentDictionary<string, object>());
+            m_file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), key.Replace('\\', Path.DirectorySeparatorChar) + ".xml");
+            if (File.Exists(m_file))
+            {
+                foreach (var setting in XElement.Load(m_file).Elements("setting"))
+                {
+                    m_values[(string)setting.Attribute("name")] = setting.Value;
+                }
+            }
         }
 
         public bool TryGetValue(string name, out object value)
@@ -82,12 +93,18 @@ namespace Belnetor.Framework.Settings2
         public void SetValue(string name, object value)
         {
             m_values[name] = value;
+            Directory.CreateDirectory(Path.GetDirectoryName(m_file));
+            new XElement("settings", m_values.Select(pair => new XElement("setting", new XAttribute("name", pair.Key), Convert.ToString(pair.Value, CultureInfo.InvariantCulture))))
+                .Save(m_file);
         }
     }
 
     public interface ISettingsRepository
     {
-        Task<T> Load<T>();
+        /// <summary>
+        /// Loads the setting registered under the name, or without a name.
+        /// </summary>
+        Task<T> Load<T>(string name = null);
 
         void RegisterRegistrySetting<TInterface, TImplementation>(bool perUser, string key)
             where TImplementation : TInterface;
@@ -111,9 +128,9 @@ namespace Belnetor.Framework.Settings2
             m_errorSink = errorSink;
         }
 
-        public Task<T> Load<T>()
+        public Task<T> Load<T>(string name = null)
         {
-            return Task.FromResult((T)m_settings[(typeof(T), null)].Value);
+            return Task.FromResult((T)m_settings[(typeof(T), name)].Value);
         }
 
         public void RegisterRegistrySetting<TInterface, TImplementation>(bool perUser, string key)

@@ -191,12 +191,14 @@ namespace Belnetor.Framework.WpfClient.ClientCommon
         }
 
         /// <summary>
-        /// The framework's own modules, which the stand-in counts as loaded.
+        /// The framework's own modules: the binder module, and the others, which the stand-in counts
+        /// as loaded.
         /// </summary>
         protected virtual IModuleCatalog GetModuleCatalog()
         {
             var catalog = new ModuleCatalog();
-            foreach (var name in new[] { "BinderModule", "PrintChartModule", "ClosingDocumentsDialogModule", "CommonDialogsModule", "EntityBrowserModule",
+            catalog.AddModule(new ModuleInfo("BinderModule", typeof(Modules.Binder.BinderModule)));
+            foreach (var name in new[] { "PrintChartModule", "ClosingDocumentsDialogModule", "CommonDialogsModule", "EntityBrowserModule",
                                          "ToastNotificationsModule", "NewsfeedModule", "NotificationModule", "UsageStatisticsModule", "MruBrowserModule" })
             {
                 catalog.AddModule(new ModuleInfo(name, null));

@@ -67,8 +67,8 @@ namespace Belnetor.Framework.WpfClient.Controls
     }
 
     /// <summary>
-    /// The shell window: its model is its data context, it hands routed commands and closing to the
-    /// model, and it holds the shell's own command handlers.
+    /// The shell window: its model is its data context, it hands routed commands, dropped files and
+    /// closing to the model, and it holds the shell's own command handlers.
     /// </summary>
     public abstract class ClientShellWindow<TModel, TView> : Window
         where TModel : ClientShellViewModel<TView>
@@ -80,12 +80,14 @@ namespace Belnetor.Framework.WpfClient.Controls
             AddHandler(CommandManager.PreviewExecutedEvent, new ExecutedRoutedEventHandler((_, e) => { if (IsModelReady) Model.PreviewExecute(e); }));
             AddHandler(CommandManager.ExecutedEvent, new ExecutedRoutedEventHandler((_, e) => { if (IsModelReady) Model.Execute(e); }));
             AddHandler(CommandManager.CanExecuteEvent, new CanExecuteRoutedEventHandler((_, e) => { if (IsModelReady) Model.CanExecute(e); }));
+            AllowDrop = true;
+            Drop += (_, e) => { if (IsModelReady && e.Data.GetData(DataFormats.FileDrop) is string[] files) Model.Open(files); };
         }
 
         protected IResetManager ResetManager { get; }
 
         /// <summary>
-        /// Routed commands reach the model once the start has completed.
+        /// Routed commands and dropped files reach the model once the start has completed.
         /// </summary>
         private bool IsModelReady => Model != null && ResetManager.IsInitializationCompleted;
 
@@ -151,9 +153,18 @@ namespace Belnetor.Framework.WpfClient.Controls
 
     public static class ShellCommands
     {
-        public static readonly RoutedCommand UpdateSourceText = new RoutedCommand(nameof(UpdateSourceText), typeof(ShellCommands));
-        public static readonly RoutedCommand SpecialDebugAction = new RoutedCommand(nameof(SpecialDebugAction), typeof(ShellCommands));
-        public static readonly RoutedCommand SaveScreenshot = new RoutedCommand(nameof(SaveScreenshot), typeof(ShellCommands));
+        public static readonly RoutedCommand UpdateSourceText = Create(nameof(UpdateSourceText), Key.U);
+        public static readonly RoutedCommand SpecialDebugAction = Create(nameof(SpecialDebugAction), Key.D);
+        public static readonly RoutedCommand SaveScreenshot = Create(nameof(SaveScreenshot), Key.S);
+
+        /// <summary>
+        /// A shell command on Ctrl+Shift+Alt with the key.
+        /// </summary>
+        private static RoutedCommand Create(string name, Key key)
+        {
+            return new RoutedCommand(name, typeof(ShellCommands),
+                new InputGestureCollection { new KeyGesture(key, ModifierKeys.Control | ModifierKeys.Shift | ModifierKeys.Alt) });
+        }
     }
 
     public interface IModalDialogHost

@@ -11,6 +11,7 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Xml.Linq;
 using Belnetor.Framework.Analytics;
+using Belnetor.Framework.Browse;
 using Belnetor.Framework.Common;
 using Belnetor.Framework.Common.Logging;
 using Belnetor.Framework.FileStorage;
@@ -338,11 +339,16 @@ namespace Belnetor.Framework.WpfClient.Documents
         }
 
         /// <summary>
-        /// Saving to the storage server is a host service: the stand-in writes nothing.
+        /// Writes a local file; saving to the storage server is a host service that the stand-in
+        /// leaves out.
         /// </summary>
-        protected Task Save(Mri path, bool resetDocumentDirty, CancellationToken cancellationToken)
+        protected async Task Save(Mri path, bool resetDocumentDirty, CancellationToken cancellationToken)
         {
-            return Task.CompletedTask;
+            if (StorageRepository.TryResolveLocalPath(path, out var localPath))
+            {
+                using var stream = File.Create(localPath);
+                await Save(stream, resetDocumentDirty, false, null, cancellationToken).ConfigureAwait(true);
+            }
         }
     }
 
@@ -946,18 +952,33 @@ namespace Belnetor.Framework.WpfClient.Documents
     }
 
     /// <summary>
-    /// E-mail is a host service: the stand-in has no mail client to send with.
+    /// Opens the default mail client with the file's name and path; attaching it is the mail
+    /// client's work.
     /// </summary>
     internal sealed class SendDocumentAsEmailController : ISendDocumentAsEmailController
     {
-        public bool CanSend => false;
+        private readonly IDefaultBrowser m_browser;
+
+        public SendDocumentAsEmailController(IDefaultBrowser browser)
+        {
+            m_browser = browser;
+        }
+
+        public bool CanSend => true;
 
         public void SendDocument(string localPath, string fileName)
         {
+            m_browser.BrowseTo(new Uri($"mailto:?subject={Uri.EscapeDataString(fileName)}&body={Uri.EscapeDataString(localPath)}"));
         }
 
-        public void SendDocument(ISaveDocumentCopy document, string extension)
+        /// <summary>
+        /// Sends a copy saved to a temporary file.
+        /// </summary>
+        public async void SendDocument(ISaveDocumentCopy document, string extension)
         {
+            var localPath = Path.ChangeExtension(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), extension);
+            await document.Save(new Mri(localPath), CancellationToken.None).ConfigureAwait(true);
+            SendDocument(localPath, Path.GetFileName(localPath));
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the framework's Belnetor.Framework.WpfClient.Modules.ClosingDialog namespace; not the real code.
 using System.Collections.Generic;
+using System.Windows;
 using Belnetor.Framework.WpfClient.Modules.AutoRecovery;
 
 namespace Belnetor.Framework.WpfClient.Modules.ClosingDialog
@@ -13,13 +14,21 @@ namespace Belnetor.Framework.WpfClient.Modules.ClosingDialog
     }
 
     /// <summary>
-    /// Dialogs are a host service: the stand-in shows none and answers as if dismissed.
+    /// Asks with an OK/Cancel message box; Cancel gives false.
     /// </summary>
     internal sealed class ClosingDialogController : IClosingDialogController
     {
+        private readonly IMessageBoxFacade m_messageBox;
+
+        public ClosingDialogController(IMessageBoxFacade messageBox)
+        {
+            m_messageBox = messageBox;
+        }
+
         public bool? ShowDialog(IReadOnlyCollection<IAutoSaveUser> autoSaveUsers, string itemDescription)
         {
-            return null;
+            return m_messageBox.ShowDialog($"The open items{(itemDescription == null ? string.Empty : " of the " + itemDescription)} are kept for the next start.", "Closing",
+                                           MessageBoxButton.OKCancel, MessageBoxImage.Information) == MessageBoxResult.OK;
         }
     }
 }

@@ -1,5 +1,8 @@
 // Stand-in for the framework's Belnetor.Framework.WpfClient.Modules.ClosingDocumentsDialog namespace; not the real code.
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
 using Belnetor.Framework.WpfClient.ViewModels;
 
 namespace Belnetor.Framework.WpfClient.Modules.ClosingDocumentsDialog
@@ -23,13 +26,22 @@ namespace Belnetor.Framework.WpfClient.Modules.ClosingDocumentsDialog
     }
 
     /// <summary>
-    /// Dialogs are a host service: the stand-in shows none and answers as if dismissed.
+    /// Asks with a Yes/No message box that names the documents.
     /// </summary>
     internal sealed class ClosingDocumentsDialogController : IClosingDocumentsDialogController
     {
+        private readonly IMessageBoxFacade m_messageBox;
+
+        public ClosingDocumentsDialogController(IMessageBoxFacade messageBox)
+        {
+            m_messageBox = messageBox;
+        }
+
         public bool? ShowReadOnlyDialog(IEnumerable<DocumentHeaderInfo> documents)
         {
-            return null;
+            var names = string.Join(Environment.NewLine, documents.Select(document => document.Name));
+            return m_messageBox.ShowDialog($"These documents have changes that will be lost:{Environment.NewLine}{names}{Environment.NewLine}Close them?",
+                                           "Close documents", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes;
         }
     }
 }

@@ -10,12 +10,20 @@ namespace Belnetor.Framework.WpfClient.Modules.MruBrowser
     }
 
     /// <summary>
-    /// The recently used files kept on the storage server; the stand-in reaches none.
+    /// Removes files from the recently used files that the library menu shows.
     /// </summary>
     internal sealed class MruDocumentManager : IMruDocumentManager
     {
+        private readonly IRecentFilesService m_recentFiles;
+
+        public MruDocumentManager(IRecentFilesService recentFiles)
+        {
+            m_recentFiles = recentFiles;
+        }
+
         public void RemoveFromRecentlyUsedFiles(IEnumerable<Mri> files)
         {
+            m_recentFiles.Remove(files);
         }
     }
 }

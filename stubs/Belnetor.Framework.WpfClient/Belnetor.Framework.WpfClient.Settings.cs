@@ -20,7 +20,7 @@ namespace Belnetor.Framework.WpfClient.Settings
     }
 
     /// <summary>
-    /// The server addresses are settings; the stand-in reaches no server, so none is set.
+    /// The server addresses are settings; the stand-in's defaults point at this machine.
     /// </summary>
     public sealed class ServerUrlConfiguration : AutoSaveSettingsViewModel, IServerUrlConfiguration
     {
@@ -29,22 +29,13 @@ namespace Belnetor.Framework.WpfClient.Settings
         {
         }
 
-        public string HelpBaseUrl
-        {
-            get => (string)GetValue();
-            set => SetValue(value);
-        }
+        [Setting("http://localhost/help/{0}/{1}/{2}.html")]
+        public string HelpBaseUrl => (string)GetValue();
 
-        public string SupportUrl
-        {
-            get => (string)GetValue();
-            set => SetValue(value);
-        }
+        [Setting("http://localhost/support")]
+        public string SupportUrl => (string)GetValue();
 
-        public string PolicyUrl
-        {
-            get => (string)GetValue();
-            set => SetValue(value);
-        }
+        [Setting("http://localhost/policy")]
+        public string PolicyUrl => (string)GetValue();
     }
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using Belnetor.Framework.Common;
 using Belnetor.Framework.Common.Logging;
@@ -63,8 +64,9 @@ namespace Belnetor.Framework.WpfClient.ViewModels
     }
 
     /// <summary>
-    /// Settings whose properties read and write through GetValue and SetValue: a stored value, else
-    /// the default from the metadata. Changes are stored at once when autoSave is set.
+    /// Settings whose properties read and write through GetValue and SetValue: a stored value, as
+    /// the type of the default, else the default from the metadata. Changes are stored at once when
+    /// autoSave is set.
     /// </summary>
     public abstract class AutoSaveSettingsViewModel : ViewModelBase
     {
@@ -82,9 +84,11 @@ namespace Belnetor.Framework.WpfClient.ViewModels
 
         protected object GetValue([CallerMemberName] string name = null)
         {
+            var defaultValue = m_metadata.GetDefault(name);
             return m_changes.TryGetValue(name, out var changed) ? changed
-                : m_settingsSource.TryGetValue(name, out var stored) ? stored
-                : m_metadata.GetDefault(name);
+                : !m_settingsSource.TryGetValue(name, out var stored) ? defaultValue
+                : defaultValue == null ? stored
+                : Convert.ChangeType(stored, defaultValue.GetType(), CultureInfo.InvariantCulture);
         }
 
         protected void SetValue(object value, [CallerMemberName] string name = null)

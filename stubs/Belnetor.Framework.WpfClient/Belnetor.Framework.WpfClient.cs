@@ -1,6 +1,7 @@
 // Stand-in for the framework's Belnetor.Framework.WpfClient namespace; not the real code.
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
@@ -28,8 +29,14 @@ namespace Belnetor.Framework.WpfClient
         void NotifyImportantInitializationCompleted();
     }
 
+    /// <summary>
+    /// Completing the initialization first runs the actions registered through
+    /// InitializationCompleted.Register, then raises the event.
+    /// </summary>
     internal sealed class ResetManager : IResetManager
     {
+        private readonly List<Action> m_registered = new List<Action>();
+
         public event EventHandler InitializationCompleted;
 
         public bool IsInitializationCompleted { get; private set; }
@@ -37,18 +44,26 @@ namespace Belnetor.Framework.WpfClient
         public void NotifyInitializationCompleted()
         {
             IsInitializationCompleted = true;
+            m_registered.ForEach(action => action());
+            m_registered.Clear();
             InitializationCompleted?.Invoke(this, EventArgs.Empty);
         }
 
         public void NotifyImportantInitializationCompleted()
         {
         }
+
+        public void Register(Action action)
+        {
+            m_registered.Add(action);
+        }
     }
 
     public static class InitializationCompleted
     {
         /// <summary>
-        /// Runs the action once initialization has completed: at once if it already has.
+        /// Runs the action once initialization has completed: at once if it already has, else before
+        /// the reset manager raises its event.
         /// </summary>
         public static void Register(IResetManager resetManager, Action action)
         {
@@ -58,13 +73,7 @@ namespace Belnetor.Framework.WpfClient
                 return;
             }
 
-            EventHandler handler = null;
-            handler = (o, e) =>
-            {
-                resetManager.InitializationCompleted -= handler;
-                action();
-            };
-            resetManager.InitializationCompleted += handler;
+            ((ResetManager)resetManager).Register(action);
         }
     }
 
@@ -150,18 +159,19 @@ namespace Belnetor.Framework.WpfClient
     }
 
     /// <summary>
-    /// Message boxes are a host service: the stand-in shows none and answers as if dismissed.
+    /// Shows WPF's message box. A dialog with value buttons becomes OK (the default value) and Cancel
+    /// (the cancel value), since each caller offers one action and a cancel.
     /// </summary>
     internal sealed class MessageBoxFacade : IMessageBoxFacade
     {
         public MessageBoxResult ShowDialog(string text, string caption, MessageBoxButton button, MessageBoxImage image)
         {
-            return MessageBoxResult.None;
+            return MessageBox.Show(text, caption, button, image);
         }
 
         public string ShowDialog(string text, string caption, (string Text, string Value)[] buttons, string defaultValue, string cancelValue, TaskDialogIcon icon)
         {
-            return cancelValue;
+            return MessageBox.Show(text, caption, MessageBoxButton.OKCancel, MessageBoxImage.Warning) == MessageBoxResult.OK ? defaultValue : cancelValue;
         }
     }
 
@@ -170,14 +180,16 @@ namespace Belnetor.Framework.WpfClient
         IEnumerable<ValueDescription<PinnableMri>> RecentFiles { get; }
 
         void Add(IEnumerable<Mri> files);
+
+        void Remove(IEnumerable<Mri> files);
     }
 
     /// <summary>
-    /// The recently used files, newest first.
+    /// The recently used files, newest first; the list raises its changes.
     /// </summary>
     public sealed class RecentFileService : IRecentFilesService
     {
-        private readonly List<ValueDescription<PinnableMri>> m_recentFiles = new List<ValueDescription<PinnableMri>>();
+        private readonly ObservableCollection<ValueDescription<PinnableMri>> m_recentFiles = new ObservableCollection<ValueDescription<PinnableMri>>();
 
         public IEnumerable<ValueDescription<PinnableMri>> RecentFiles => m_recentFiles;
 
@@ -185,8 +197,16 @@ namespace Belnetor.Framework.WpfClient
         {
             foreach (var file in files)
             {
-                m_recentFiles.RemoveAll(entry => entry.Value.Mri.Equals(file));
+                Remove(new[] { file });
                 m_recentFiles.Insert(0, new ValueDescription<PinnableMri>(new PinnableMri(file), file.FileNameWithoutExtension));
+            }
+        }
+
+        public void Remove(IEnumerable<Mri> files)
+        {
+            foreach (var entry in m_recentFiles.Where(entry => files.Contains(entry.Value.Mri)).ToList())
+            {
+                m_recentFiles.Remove(entry);
             }
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Belnetor.Framework;
 using Belnetor.Framework.Analytics.AutomaticUpdates;
 using Belnetor.Framework.Settings2;
@@ -21,8 +22,9 @@ namespace Belnetor.Viewer.Tests
             container.RegisterType<IWindowsInstallerProductInformation, DummyWindowsInstallerProductInformation>(
                 new InjectionConstructor("QuanovelViewer", false, new Version(1, 2, 3, 4), string.Empty, string.Empty));
             container.RegisterType<IApplicationInformation, ApplicationInformation>();
-            container.RegisterInstance<IServerUrlConfiguration>(
-                new ServerUrlConfiguration(null, null, new SettingsMetadata(typeof(ServerUrlConfiguration)), new RegistrySettingsSource(helpBaseUrl)) { HelpBaseUrl = helpBaseUrl });
+            container.RegisterInstance<IServerUrlConfiguration>(new ServerUrlConfiguration(null, null,
+                new SettingsMetadata(typeof(ServerUrlConfiguration), new Dictionary<string, object> { { "HelpBaseUrl", helpBaseUrl } }),
+                new RegistrySettingsSource(nameof(ViewerHelpUriProviderTests))));
             container.RegisterSingleton<IHelpUriProvider, ViewerHelpUriProvider>();
             return container.Resolve<IHelpUriProvider>();
         }
