@@ -7,8 +7,10 @@ using System.Threading.Tasks;
 using System.Xml.Linq;
 using Belnetor.Framework.Analytics.Document.ManuscriptDataModel;
 using Belnetor.Framework.AnalyticsProperties;
+using Belnetor.Framework.Common;
 using Belnetor.Framework.Common.Analytics;
 using Belnetor.Framework.Common.Entities;
+using Belnetor.Framework.Common.Extensions;
 using Belnetor.Framework.WpfClient.Modules.AutoRecovery;
 
 namespace Belnetor.Framework.Analytics
@@ -26,16 +28,18 @@ namespace Belnetor.Framework.Analytics
 
         public AnalysisInformation AnalysisInformation { get; set; }
 
+        public string ErrorMessage { get; set; }
+
         public IList<AnalysisNode> Children { get; } = new List<AnalysisNode>();
     }
 
     /// <summary>
-    /// A document's manuscript. The analytics engine is a host service: the stand-in keeps the
-    /// loaded content as it is and builds no analyses, so the tree holds only its root.
+    /// A document's manuscript. The analytics engine is a host service: the stand-in reads the
+    /// analyses of its plain format (README) into the tree under a root node, and computes nothing.
     /// </summary>
     public sealed class ManuscriptDataModel
     {
-        private XElement m_content;
+        private IReadOnlyList<XElement> m_analyses;
         private bool m_isManuscriptDirty;
 
         public event EventHandler IsManuscriptDirtyChanged;
@@ -63,26 +67,40 @@ namespace Belnetor.Framework.Analytics
 
         public AnalysisNode AnalysisTreeRoot { get; private set; }
 
-        public Guid PrimaryAnalysisId => Guid.Empty;
+        /// <summary>
+        /// The first presentable analysis, else empty.
+        /// </summary>
+        public Guid PrimaryAnalysisId => Analyses.FirstOrDefault(IsPresentable)?.AnalysisId ?? Guid.Empty;
 
         public IEnumerable<SeriesName> UsedSeriesNames => Enumerable.Empty<SeriesName>();
 
+        /// <summary>
+        /// The style sheet applied last; the stand-in engine only records it.
+        /// </summary>
+        public Mri StyleSheet { get; private set; }
+
+        /// <summary>
+        /// Every analysis below the root, depth first; none before the first load.
+        /// </summary>
+        private IEnumerable<AnalysisNode> Analyses => AnalysisTreeRoot?.Children.SelectRecursive(node => node.Children) ?? Enumerable.Empty<AnalysisNode>();
+
         public void LoadFromData(ManuscriptLoadData data)
         {
-            m_content = data?.Content;
+            m_analyses = data?.Analyses ?? Array.Empty<XElement>();
             AnalysisTreeRoot = new AnalysisNode { AnalysisInformation = new AnalysisInformation() };
+            AnalysisTreeRoot.Children.AddRange(m_analyses.Select(ToNode));
             ManuscriptDataChanged?.Invoke(this, EventArgs.Empty);
             CalculationsCompleted?.Invoke(this, EventArgs.Empty);
         }
 
         public bool Exists(Guid analysisId)
         {
-            return AnalysisTreeRoot != null && AnalysisTreeRoot.AnalysisId == analysisId;
+            return Analyses.Any(node => node.AnalysisId == analysisId);
         }
 
         public AnalysisInformation GetAnalysisInformation(Guid analysisId)
         {
-            return Exists(analysisId) ? AnalysisTreeRoot.AnalysisInformation : null;
+            return Analyses.FirstOrDefault(node => node.AnalysisId == analysisId)?.AnalysisInformation;
         }
 
         public AnalysisProperties GetAnalysisProperties(Guid analysisId)
@@ -92,14 +110,23 @@ namespace Belnetor.Framework.Analytics
 
         public bool TryFindBestPresentationAnalysisId(out Guid analysisId, out AnalysisInformation information)
         {
-            analysisId = Guid.Empty;
-            information = null;
-            return false;
+            analysisId = PrimaryAnalysisId;
+            information = GetAnalysisInformation(analysisId);
+            return information != null;
+        }
+
+        /// <summary>
+        /// Records the style sheet and marks the manuscript changed.
+        /// </summary>
+        public void ApplyStyleSheet(Mri styleSheet)
+        {
+            StyleSheet = styleSheet;
+            IsManuscriptDirty = true;
         }
 
         public IAutoSaveSnapshot GenerateSnapshot()
         {
-            return new ContentSnapshot(m_content);
+            return new ContentSnapshot(m_analyses);
         }
 
         public Task CalculateUntilSettledAsync(object progress, CancellationToken cancellationToken)
@@ -109,7 +136,7 @@ namespace Belnetor.Framework.Analytics
 
         public Task CopyToWithoutTemplate(ManuscriptDataModel destination, bool resetDirtyFlagForDestination, bool copyUserModifiedSeries, CancellationToken cancellationToken)
         {
-            destination.LoadFromData(new ManuscriptLoadData { Content = m_content });
+            destination.LoadFromData(new ManuscriptLoadData { Analyses = m_analyses });
             if (resetDirtyFlagForDestination)
             {
                 destination.IsManuscriptDirty = false;
@@ -117,21 +144,42 @@ namespace Belnetor.Framework.Analytics
             return Task.CompletedTask;
         }
 
+        private static bool IsPresentable(AnalysisNode node)
+        {
+            return (node.AnalysisInformation.OutputCapabilities & AnalysisOutputCapabilities.Presentation) != 0;
+        }
+
+        private static AnalysisNode ToNode(XElement element)
+        {
+            var node = new AnalysisNode
+            {
+                AnalysisId = (Guid)element.Attribute("id"),
+                AnalysisInformation = new AnalysisInformation
+                {
+                    AnalysisName = (string)element.Attribute("name"),
+                    OutputCapabilities = (bool?)element.Attribute("presentation") == true ? AnalysisOutputCapabilities.Presentation : AnalysisOutputCapabilities.None,
+                },
+                ErrorMessage = (string)element.Attribute("error"),
+            };
+            node.Children.AddRange(element.Elements("analysis").Select(ToNode));
+            return node;
+        }
+
+        /// <summary>
+        /// Writes the analysis elements into the given element, as LoadFromXml reads them.
+        /// </summary>
         private sealed class ContentSnapshot : IAutoSaveSnapshot
         {
-            private readonly XElement m_content;
+            private readonly IReadOnlyList<XElement> m_analyses;
 
-            public ContentSnapshot(XElement content)
+            public ContentSnapshot(IReadOnlyList<XElement> analyses)
             {
-                m_content = content;
+                m_analyses = analyses;
             }
 
             public void WriteAutoSaveXml(XElement element)
             {
-                if (m_content != null)
-                {
-                    element.Add(new XElement(m_content));
-                }
+                element.Add(m_analyses);
             }
         }
     }

@@ -32,6 +32,12 @@ namespace Belnetor.Framework.AnalyticsProperties.Stylesheet
     {
         public AnalysisStyleSheetSource(AnalysisStyleSheet styleSheet, string analysisName)
         {
+            AnalysisName = analysisName;
         }
+
+        /// <summary>
+        /// The kind of analysis the style sheet was made from, such as TimeChart.
+        /// </summary>
+        public string AnalysisName { get; }
     }
 }

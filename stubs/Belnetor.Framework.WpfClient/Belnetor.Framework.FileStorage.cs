@@ -1,9 +1,12 @@
 // Stand-in for the framework's Belnetor.Framework.FileStorage namespace; not the real code.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Xml.Linq;
+using Belnetor.Framework.Analytics.Document.ManuscriptDataModel;
 using Belnetor.Framework.Common;
 using Belnetor.Framework.Communication;
 
@@ -80,14 +83,22 @@ namespace Belnetor.Framework.FileStorage
     }
 
     /// <summary>
-    /// The storage server is a host service: the stand-in reaches none, so a file has no metadata
-    /// and no content, and a folder offers nothing.
+    /// A local file is read from disk: its size and last write time, and its content as the load
+    /// data of a manuscript. The storage server is a host service: the stand-in reaches none, so a
+    /// server file has no metadata and no content, and a folder offers nothing.
     /// </summary>
     internal sealed class StorageRepository : IStorageRepository
     {
         public Task<IFileItem> ReadFileItem(Mri path, CancellationToken cancellationToken)
         {
-            return Task.FromResult<IFileItem>(new FileItem(path.FileNameWithoutExtension));
+            if (!TryResolveLocalPath(path, out var localPath))
+            {
+                return Task.FromResult<IFileItem>(new FileItem(path.FileNameWithoutExtension, null, null));
+            }
+
+            var file = new FileInfo(localPath);
+            var metadata = new FileMetadata(default, file.Length, null, null, null, file.LastWriteTime, null, null, null, null, null, null, null, null, null, null, null, null, default, null, default, default);
+            return Task.FromResult<IFileItem>(new FileItem(path.FileNameWithoutExtension, metadata, localPath));
         }
 
         public Task<IDirectoryItem> GetDirectoryItem(Mri path, CachePreference cachePreference)
@@ -98,7 +109,7 @@ namespace Belnetor.Framework.FileStorage
 
         public bool TryResolveLocalPath(Mri path, out string localPath)
         {
-            localPath = path.IsLocal ? path.ToString() : null;
+            localPath = path.IsLocal ? path.WithoutQuery().ToString() : null;
             return path.IsLocal;
         }
 
@@ -107,15 +118,26 @@ namespace Belnetor.Framework.FileStorage
             return Task.FromResult(path.ToString());
         }
 
-        private sealed record FileItem(string Title) : IFileItem
+        private sealed record FileItem(string Title, FileMetadata Metadata, string LocalPath) : IFileItem
         {
-            public FileMetadata Metadata => null;
-
             public bool AlwaysOpenAsNew => false;
 
+            /// <summary>
+            /// Reads a local file's XML into a ManuscriptLoadData, the only content asked for.
+            /// </summary>
             public Task<Download<T>> Read<T>(CachePreference cachePreference, CancellationToken cancellationToken)
             {
-                return Task.FromResult(new Download<T>(default));
+                if (LocalPath == null)
+                {
+                    return Task.FromResult(new Download<T>(default));
+                }
+
+                return Task.Run(() =>
+                {
+                    var data = new ManuscriptLoadData();
+                    data.LoadFromXml(XDocument.Load(LocalPath).Root);
+                    return new Download<T>((T)(object)data);
+                }, cancellationToken);
             }
         }
 

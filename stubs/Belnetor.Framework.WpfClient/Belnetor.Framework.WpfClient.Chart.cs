@@ -1,7 +1,6 @@
 // Stand-in for the framework's Belnetor.Framework.WpfClient.Chart namespace; not the real code.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Belnetor.Framework.Common;
 using Belnetor.Framework.Common.Logging;
 using Belnetor.Framework.WpfClient.Infrastructure;
@@ -44,23 +43,41 @@ namespace Belnetor.Framework.WpfClient.Chart
     }
 
     /// <summary>
-    /// A chart's view model. Its annotation tools come from the renderer, which the stand-in lacks.
+    /// A chart's view model. Its command bars end with the properties bar. Its annotation tools
+    /// come from the renderer, which the stand-in has only as plain entries.
     /// </summary>
     public abstract class ChartViewModelBase : AnalysisViewModelBase
     {
+        private readonly PropertiesCommandBar m_propertiesCommandBar = new PropertiesCommandBar();
+
         protected ChartViewModelBase(ILogger logger, IErrorSink errorSink, ChartViewPropertiesDependencies baseDependencies, CalendarScatterChartViewModelDependencies dependencies)
             : base(baseDependencies.CommandBarService)
         {
         }
 
-        public virtual IEnumerable<OrnamentToolInformation> AnnotationTools => Enumerable.Empty<OrnamentToolInformation>();
+        public virtual IEnumerable<OrnamentToolInformation> AnnotationTools => new[] { new OrnamentToolInformation(), new OrnamentToolInformation(), new OrnamentToolInformation() };
+
+        protected override void GetCommandBarsOverride(IList<ICommandBar> commandBars)
+        {
+            base.GetCommandBarsOverride(commandBars);
+            commandBars.Add(m_propertiesCommandBar);
+        }
 
         /// <summary>
-        /// The stand-in has no expression editor.
+        /// The command may run; the expression editor it opens is host UI.
         /// </summary>
         protected bool CanExecuteEditDynamicText(object value)
         {
-            return false;
+            return true;
+        }
+
+        private sealed class PropertiesCommandBar : ICommandBar
+        {
+            public Guid Identifier { get; } = Guid.NewGuid();
+
+            public string CommandGroup => "PresentationBar";
+
+            public string Description => "Properties";
         }
     }
 

@@ -7,15 +7,19 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Xml.Linq;
 using Belnetor.Framework.Analytics;
+using Belnetor.Framework.Analytics.Document.ManuscriptDataModel;
 using Belnetor.Framework.Common;
+using Belnetor.Framework.Common.Extensions;
 using Belnetor.Framework.Common.Logging;
 using Belnetor.Framework.FileStorage;
 using Belnetor.Framework.WpfClient.ChartRendering;
 using Belnetor.Framework.WpfClient.Modules.EventSubscriptions;
+using Belnetor.Framework.WpfClient.Modules.FileStore;
 using Belnetor.Framework.WpfClient.Modules.Sharing;
 using Belnetor.Framework.Utilities;
 using Belnetor.Framework.UsageStatistics;
@@ -167,11 +171,12 @@ namespace Belnetor.Framework.WpfClient.Documents
     }
 
     /// <summary>
-    /// A document: it routes its own commands and offers its command bars.
+    /// A document: it routes its own commands, hands the rest to its command target, and offers
+    /// its command bars.
     /// </summary>
     public abstract class DocumentBase : PropertyChangedBase, IDocument, ICommandTarget, ICommandBarSource
     {
-        private readonly RoutedCommandHelper m_commandHelper = new RoutedCommandHelper();
+        private readonly RoutedCommandHelper m_commandHelper;
         private string m_name;
         private bool m_showInDocumentList = true;
         private bool m_isPreview;
@@ -181,6 +186,7 @@ namespace Belnetor.Framework.WpfClient.Documents
 
         protected DocumentBase(IUnityContainer container, IUsageCounter usageCounter, ILogger logger, IErrorSink errorSink)
         {
+            m_commandHelper = new RoutedCommandHelper(() => CommandTarget);
             Resolver = new UnityContainerAdapter(container);
             UsageCounter = usageCounter;
             Logger = logger;
@@ -246,6 +252,11 @@ namespace Belnetor.Framework.WpfClient.Documents
 
         protected IUsageCounter UsageCounter { get; }
 
+        /// <summary>
+        /// Where the routed commands go that the document has no handler for; none here.
+        /// </summary>
+        protected virtual ICommandTarget CommandTarget => null;
+
         protected void AddHandler(ICommand command, Action<object> execute, Func<object, bool> canExecute = null)
         {
             m_commandHelper.AddHandler(command, execute, canExecute);
@@ -269,20 +280,35 @@ namespace Belnetor.Framework.WpfClient.Documents
     }
 
     /// <summary>
-    /// A document over a manuscript: its data model and its view model.
+    /// A document over a manuscript: its data model and its view model. The routed commands it
+    /// has no handler for go to the active presentation, and its command bars follow that
+    /// presentation.
     /// </summary>
     public abstract class DataDocumentBase : DocumentBase
     {
+        private readonly IStyleSheetController m_styleSheetController;
+
         protected DataDocumentBase(IUnityContainer container, ManuscriptDataModel manuscriptDataModel, IManuscriptViewModel manuscriptViewModel, ICommandBarService commandBarService,
                                    IUsageCounter usageCounter, ILogger logger, IErrorSink errorSink, IStorageRepository storageRepository, IProgressTrackerController progressTrackerController,
                                    IStyleSheetController styleSheetController, ITemporaryFileManager temporaryFileManager, IShareData shareData, ImageGenerator imageGenerator)
             : base(container, usageCounter, logger, errorSink)
         {
+            m_styleSheetController = styleSheetController;
             ManuscriptData = manuscriptDataModel;
             ManuscriptView = manuscriptViewModel;
             StorageRepository = storageRepository;
             ProgressTracker = progressTrackerController;
             ImageGenerator = imageGenerator;
+            manuscriptViewModel.PropertyChanged += (o, e) =>
+            {
+                if (e.PropertyName == nameof(IManuscriptViewModel.ActivePresentationViewModel))
+                {
+                    commandBarService.NotifyRefresh(true);
+                }
+            };
+
+            AddHandler(CommonCommands.ApplyStyleSheet, parameter => ApplyStyleSheet((Mri)parameter));
+            AddHandler(CommonCommands.SelectStyleSheet, ExecuteSelectStyleSheet);
         }
 
         public ManuscriptDataModel ManuscriptData { get; }
@@ -294,6 +320,8 @@ namespace Belnetor.Framework.WpfClient.Documents
         protected IProgressTrackerController ProgressTracker { get; }
 
         protected ImageGenerator ImageGenerator { get; }
+
+        protected override ICommandTarget CommandTarget => ManuscriptView.ActivePresentationViewModel as ICommandTarget;
 
         /// <summary>
         /// The command bars of the active presentation, wrapped by the document.
@@ -308,6 +336,36 @@ namespace Belnetor.Framework.WpfClient.Documents
 
         protected virtual void OnDocumentAutoSavePropertiesChanged()
         {
+        }
+
+        /// <summary>
+        /// Applies the style sheet to this document and, if the user says yes, to the other
+        /// documents it can be applied to.
+        /// </summary>
+        private void ApplyStyleSheet(Mri styleSheet)
+        {
+            var documents = new List<DataDocumentBase> { this };
+            var others = Resolver.Resolve<ListDataDocumentsBase>().ProvideOtherDocsToApplyStyles(ManuscriptView);
+            if (others.Count > 0
+                && Resolver.Resolve<IMessageBoxFacade>().ShowDialog(
+                    $"Apply the style sheet '{styleSheet.FileNameWithoutExtension}' to these documents too?{Environment.NewLine}{string.Join(Environment.NewLine, others.Select(document => document.Name))}",
+                    "Apply style sheet", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
+            {
+                documents.AddRange(others);
+            }
+            m_styleSheetController.Apply(styleSheet, documents);
+        }
+
+        /// <summary>
+        /// Lets the user pick a style sheet file and applies the first one picked.
+        /// </summary>
+        private void ExecuteSelectStyleSheet(object parameter)
+        {
+            var files = Resolver.Resolve<IFileStoreController>().ShowReadOnlyOpenDialog(".xml", new DialogFilter("Style sheets", ".xml"));
+            if (files?.FirstOrDefault() is Mri styleSheet)
+            {
+                ApplyStyleSheet(styleSheet);
+            }
         }
 
         public virtual void StartAutoSave()
@@ -458,29 +516,45 @@ namespace Belnetor.Framework.WpfClient.Documents
     }
 
     /// <summary>
-    /// The view of a manuscript: its analysis tree follows the data model's. The stand-in analytics
-    /// engine shows no presentation.
+    /// The view of a manuscript: its analysis tree follows the data model's, each analysis is
+    /// selected when its id is the selected one, and the active presentation is the view model
+    /// registered under the selected analysis's name in the document's container (none when the
+    /// name has no registration).
     /// </summary>
     internal sealed class ManuscriptViewModel : ViewModelBase, IManuscriptViewModel
     {
         private readonly ManuscriptDataModel m_data;
+        private readonly IUnityContainer m_container;
         private Guid m_selectedAnalysisId;
+        private object m_activePresentationViewModel;
+        private IReadOnlyList<AnalysisViewModel> m_analyses = Array.Empty<AnalysisViewModel>();
 
-        public ManuscriptViewModel(ManuscriptDataModel data)
+        public ManuscriptViewModel(ManuscriptDataModel data, IUnityContainer container)
         {
             m_data = data;
-            data.ManuscriptDataChanged += (o, e) => InitializePresentation(true);
+            m_container = container;
+            data.ManuscriptDataChanged += (o, e) => ShowData();
         }
 
         public Guid SelectedAnalysisId
         {
             get => m_selectedAnalysisId;
-            set => UpdateProperty(ref m_selectedAnalysisId, value);
+            set
+            {
+                if (UpdateProperty(ref m_selectedAnalysisId, value))
+                {
+                    ShowSelectedAnalysis();
+                }
+            }
         }
 
         public AnalysisViewModel AnalysisTreeRoot { get; private set; }
 
-        public object ActivePresentationViewModel => null;
+        public object ActivePresentationViewModel
+        {
+            get => m_activePresentationViewModel;
+            private set => UpdateProperty(ref m_activePresentationViewModel, value);
+        }
 
         public bool ShowPresentationPropertiesCommandBar { get; set; }
 
@@ -489,25 +563,63 @@ namespace Belnetor.Framework.WpfClient.Documents
             return ToViewInformation(m_data.GetAnalysisInformation(analysisId));
         }
 
+        /// <summary>
+        /// Keeps the selected analysis if asked to and it is still there; otherwise selects the
+        /// primary analysis.
+        /// </summary>
         public void InitializePresentation(bool keepNonMissingSelectedAnalysisId)
         {
-            AnalysisTreeRoot = ToViewModel(m_data.AnalysisTreeRoot, null);
-            OnPropertyChanged(nameof(AnalysisTreeRoot));
+            if (!keepNonMissingSelectedAnalysisId || !m_data.Exists(m_selectedAnalysisId))
+            {
+                SelectedAnalysisId = m_data.PrimaryAnalysisId;
+            }
         }
 
-        private static AnalysisViewModel ToViewModel(AnalysisNode node, AnalysisViewModel parent)
+        /// <summary>
+        /// Builds the tree of the loaded content and shows its selected analysis.
+        /// </summary>
+        private void ShowData()
         {
-            if (node == null)
+            AnalysisTreeRoot = ToViewModel(m_data.AnalysisTreeRoot, null);
+            m_analyses = AnalysisTreeRoot.Children.SelectRecursive(analysis => analysis.Children).ToList();
+            OnPropertyChanged(nameof(AnalysisTreeRoot));
+            ShowSelectedAnalysis();
+            InitializePresentation(true);
+        }
+
+        private void ShowSelectedAnalysis()
+        {
+            foreach (var analysis in m_analyses)
             {
-                return null;
+                analysis.IsSelected = analysis.AnalysisId == m_selectedAnalysisId;
             }
 
+            var name = m_data.GetAnalysisInformation(m_selectedAnalysisId)?.AnalysisName;
+            ActivePresentationViewModel = name != null && m_container.IsRegistered<IAnalysisViewModel>(name) ? m_container.Resolve<IAnalysisViewModel>(name) : null;
+        }
+
+        /// <summary>
+        /// Selecting an analysis of the tree selects it in the manuscript.
+        /// </summary>
+        private void HandleAnalysisPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            var analysis = (AnalysisViewModel)sender;
+            if (e.PropertyName == nameof(AnalysisViewModel.IsSelected) && analysis.IsSelected)
+            {
+                SelectedAnalysisId = analysis.AnalysisId;
+            }
+        }
+
+        private AnalysisViewModel ToViewModel(AnalysisNode node, AnalysisViewModel parent)
+        {
             var viewModel = new AnalysisViewModel
             {
                 AnalysisId = node.AnalysisId,
                 AnalysisInformation = ToViewInformation(node.AnalysisInformation),
                 Parent = parent,
+                ErrorMessage = node.ErrorMessage,
             };
+            viewModel.PropertyChanged += HandleAnalysisPropertyChanged;
             foreach (var child in node.Children)
             {
                 viewModel.Children.Add(ToViewModel(child, viewModel));
@@ -623,6 +735,18 @@ namespace Belnetor.Framework.WpfClient.Documents
         }
 
         public override string DocumentType => nameof(StyleSheetDocument);
+
+        /// <summary>
+        /// Gives the style sheet one presentable analysis of the given kind, which the manuscript
+        /// view then shows.
+        /// </summary>
+        public void Load(string analysisName)
+        {
+            var data = new ManuscriptLoadData();
+            data.LoadFromXml(new XElement("document",
+                new XElement("analysis", new XAttribute("id", Guid.NewGuid()), new XAttribute("name", analysisName), new XAttribute("presentation", true))));
+            ManuscriptData.LoadFromData(data);
+        }
     }
 
     public interface IDocumentManager

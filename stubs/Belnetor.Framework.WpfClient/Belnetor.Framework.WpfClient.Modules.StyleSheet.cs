@@ -1,6 +1,7 @@
 // Stand-in for the framework's Belnetor.Framework.WpfClient.Modules.StyleSheet namespace; not the real code.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Threading.Tasks;
 using Belnetor.Framework.AnalyticsProperties;
 using Belnetor.Framework.AnalyticsProperties.Stylesheet;
@@ -22,10 +23,30 @@ namespace Belnetor.Framework.WpfClient.Modules.StyleSheet
 {
     public interface IStyleSheetController
     {
+        void Apply(Mri styleSheet, IEnumerable<DataDocumentBase> documents);
     }
 
+    /// <summary>
+    /// Applies a style sheet to documents: the stand-in analytics engine records it on each
+    /// manuscript. The style sheet then goes first in the recently used ones.
+    /// </summary>
     internal sealed class StyleSheetController : IStyleSheetController
     {
+        private readonly IMostRecentlyUsedStyleSheetService m_mostRecentlyUsed;
+
+        public StyleSheetController(IMostRecentlyUsedStyleSheetService mostRecentlyUsed)
+        {
+            m_mostRecentlyUsed = mostRecentlyUsed;
+        }
+
+        public void Apply(Mri styleSheet, IEnumerable<DataDocumentBase> documents)
+        {
+            foreach (var document in documents)
+            {
+                document.ManuscriptData.ApplyStyleSheet(styleSheet);
+            }
+            m_mostRecentlyUsed.Add(styleSheet);
+        }
     }
 
     public interface IStyleSheetState
@@ -39,14 +60,25 @@ namespace Belnetor.Framework.WpfClient.Modules.StyleSheet
     public interface IMostRecentlyUsedStyleSheetService
     {
         IEnumerable<ValueDescription<Mri, string>> StyleSheets { get; }
+
+        void Add(Mri styleSheet);
     }
 
     /// <summary>
-    /// The style sheets saved last; the list raises its changes.
+    /// The style sheets used last, newest first: each described by its name, with its path as
+    /// data. The list raises its changes.
     /// </summary>
     internal sealed class MostRecentlyUsedStyleSheetService : IMostRecentlyUsedStyleSheetService
     {
-        public IEnumerable<ValueDescription<Mri, string>> StyleSheets { get; } = new ObservableCollection<ValueDescription<Mri, string>>();
+        private readonly ObservableCollection<ValueDescription<Mri, string>> m_styleSheets = new ObservableCollection<ValueDescription<Mri, string>>();
+
+        public IEnumerable<ValueDescription<Mri, string>> StyleSheets => m_styleSheets;
+
+        public void Add(Mri styleSheet)
+        {
+            m_styleSheets.Remove(m_styleSheets.FirstOrDefault(entry => entry.Value.Equals(styleSheet)));
+            m_styleSheets.Insert(0, new ValueDescription<Mri, string>(styleSheet, styleSheet.FileNameWithoutExtension, styleSheet.ToString()));
+        }
     }
 
     /// <summary>
@@ -92,6 +124,7 @@ namespace Belnetor.Framework.WpfClient.Modules.StyleSheet
         public Task CreateNew(AnalysisStyleSheetSource source)
         {
             var document = Resolver.Resolve<IDocumentFactory>().Create<StyleSheetDocument>();
+            document.Load(source.AnalysisName);
             Documents.Add(document);
             Documents.ActiveDocument = document;
             UsageCounter.Increment(CounterRoot + "StyleSheet.CreateNew");
