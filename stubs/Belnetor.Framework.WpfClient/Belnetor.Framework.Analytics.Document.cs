@@ -35,10 +35,7 @@ namespace Belnetor.Framework.Analytics.Document
     {
         public AnalysisPropertiesUndoUnit(Analytics.ManuscriptDataModel manuscript, string name)
         {
-            Name = name;
         }
-
-        public string Name { get; }
 
         public void Undo()
         {
@@ -58,8 +55,6 @@ namespace Belnetor.Framework.Analytics.Document
         public RevertDocumentUndoUnit(Analytics.ManuscriptDataModel manuscript, IFileDocument document)
         {
         }
-
-        public string Name => "Revert";
 
         public void Undo()
         {

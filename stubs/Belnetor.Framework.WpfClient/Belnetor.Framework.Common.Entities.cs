@@ -3,19 +3,13 @@ namespace Belnetor.Framework.Common.Entities
 {
     public sealed class SeriesName
     {
-        private readonly bool m_isInHouse;
-
-        public SeriesName(string name, bool isInHouse)
-        {
-            m_isInHouse = isInHouse;
-        }
-
         /// <summary>
-        /// In-house series are the user's own, not the data provider's.
+        /// In-house series are the user's own, not the data provider's; the stand-in engine uses
+        /// no series.
         /// </summary>
         public bool IsInHouse()
         {
-            return m_isInHouse;
+            return false;
         }
     }
 }

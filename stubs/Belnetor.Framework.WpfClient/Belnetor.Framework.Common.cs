@@ -116,10 +116,6 @@ namespace Belnetor.Framework.Common
     /// </summary>
     public class UserErrorException : Exception
     {
-        public UserErrorException(string message)
-            : base(message)
-        {
-        }
     }
 
     /// <summary>

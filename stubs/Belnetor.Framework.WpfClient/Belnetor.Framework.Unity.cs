@@ -54,8 +54,7 @@ namespace Belnetor.Framework.Unity
                                         .Where(c => c.GetParameters().Length >= m_values.Length
                                                     && c.GetParameters().Take(m_values.Length).Select((p, i) => Fits(m_values[i], p.ParameterType)).All(fits => fits))
                                         .OrderByDescending(c => c.GetParameters().Length)
-                                        .FirstOrDefault()
-                              ?? throw new InvalidOperationException($"No constructor of {mappedType} takes the given leading values.");
+                                        .First();
             var parameters = constructor.GetParameters();
 
             ResolveDelegate<TContext> build = (ref TContext context) =>

@@ -10,7 +10,6 @@ namespace Belnetor.Framework.WpfClient.Chart
 {
     public interface IChartPermissions
     {
-        bool IsReadOnly { get; }
     }
 
     public sealed class OrnamentToolInformation

@@ -185,10 +185,5 @@ namespace Belnetor.Framework.WpfClient.Controls
 
     public sealed class EditRulesDialog : Window, IDialogView<EditRulesDialogViewModel>
     {
-        public EditRulesDialogViewModel Model
-        {
-            get => DataContext as EditRulesDialogViewModel;
-            set => DataContext = value;
-        }
     }
 }

@@ -137,7 +137,7 @@ namespace Belnetor.Framework.WpfClient.Documents
             get => m_activeDocument;
             set
             {
-                if (ReferenceEquals(m_activeDocument, value) || (value != null && !Contains(value)))
+                if (ReferenceEquals(m_activeDocument, value))
                 {
                     return;
                 }
@@ -943,8 +943,6 @@ namespace Belnetor.Framework.WpfClient.Documents
 
     public interface IUndoUnit
     {
-        string Name { get; }
-
         void Undo();
 
         void Redo();
@@ -952,7 +950,6 @@ namespace Belnetor.Framework.WpfClient.Documents
 
     public interface IUndoGroupUnit : IUndoUnit
     {
-        void Add(IUndoUnit unit);
     }
 
     public interface IUndoManager
@@ -995,7 +992,7 @@ namespace Belnetor.Framework.WpfClient.Documents
 
         public IUndoGroupUnit CreateNewGroup(string name)
         {
-            return m_openGroup = new UndoGroup(name);
+            return m_openGroup = new UndoGroup();
         }
 
         public void Add(IUndoUnit unit)
@@ -1050,13 +1047,6 @@ namespace Belnetor.Framework.WpfClient.Documents
         private sealed class UndoGroup : IUndoGroupUnit
         {
             private readonly List<IUndoUnit> m_units = new List<IUndoUnit>();
-
-            public UndoGroup(string name)
-            {
-                Name = name;
-            }
-
-            public string Name { get; }
 
             public void Add(IUndoUnit unit) => m_units.Add(unit);
 

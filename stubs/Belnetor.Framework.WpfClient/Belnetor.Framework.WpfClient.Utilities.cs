@@ -1,7 +1,6 @@
 // Stand-in for the framework's Belnetor.Framework.WpfClient.Utilities namespace; not the real code.
 using System.Threading.Tasks;
 using System.Windows;
-using System.Windows.Input;
 using System.Windows.Threading;
 
 namespace Belnetor.Framework.WpfClient.Utilities
@@ -23,15 +22,11 @@ namespace Belnetor.Framework.WpfClient.Utilities
     public static class FocusHelper
     {
         /// <summary>
-        /// Moves the focus away and back, so that the focused control writes its pending value.
+        /// Moves the focus away and back, so that the focused control writes its pending value; the
+        /// stand-in leaves the focus as it is.
         /// </summary>
         public static void TriggerFocusChange(Window window)
         {
-            if (window != null && Keyboard.FocusedElement is IInputElement focused)
-            {
-                window.Focus();
-                focused.Focus();
-            }
         }
     }
 }

@@ -84,17 +84,6 @@ namespace Belnetor.Framework.WpfClient
 
     public interface IApplicationCapabilities
     {
-        DocumentActivity DocumentActivity { get; }
-
-        bool UsesDocumentPaths { get; }
-
-        bool SupportsClosingReadOnlyDocumentsPrompt { get; }
-
-        bool SupportsDefaultStyleSheet { get; }
-
-        bool SupportsChartSettingsForNewSeries { get; }
-
-        bool SupportsSaveToAmplify { get; }
     }
 
     /// <summary>
@@ -224,7 +213,6 @@ namespace Belnetor.Framework.WpfClient
 
     public interface IDialogView<T>
     {
-        T Model { get; set; }
     }
 
     public interface IWindowPositionConfiguration

@@ -25,7 +25,7 @@ namespace Prism.Commands
 
         public DelegateCommand(Action execute, Func<bool> canExecute = null)
         {
-            m_execute = execute ?? throw new ArgumentNullException(nameof(execute));
+            m_execute = execute;
             m_canExecute = canExecute ?? (() => true);
         }
 
@@ -41,7 +41,7 @@ namespace Prism.Commands
 
         public DelegateCommand(Action<T> execute, Func<T, bool> canExecute = null)
         {
-            m_execute = execute ?? throw new ArgumentNullException(nameof(execute));
+            m_execute = execute;
             m_canExecute = canExecute ?? (_ => true);
         }
 

@@ -34,8 +34,6 @@ namespace Prism.Modularity
 
     public interface IModuleCatalog
     {
-        IEnumerable<ModuleInfo> Modules { get; }
-
         IModuleCatalog AddModule(ModuleInfo moduleInfo);
 
         /// <summary>
@@ -56,8 +54,6 @@ namespace Prism.Modularity
     {
         private readonly List<ModuleInfo> m_modules = new List<ModuleInfo>();
 
-        public IEnumerable<ModuleInfo> Modules => m_modules;
-
         public IModuleCatalog AddModule(ModuleInfo moduleInfo)
         {
             m_modules.Add(moduleInfo);
@@ -67,24 +63,14 @@ namespace Prism.Modularity
         public IEnumerable<ModuleInfo> CompleteListWithDependencies()
         {
             var ordered = new List<ModuleInfo>();
-            var visiting = new HashSet<string>();
 
             void Visit(ModuleInfo module)
             {
-                if (ordered.Contains(module))
+                if (!ordered.Contains(module))
                 {
-                    return;
+                    m_modules.FindAll(m => module.DependsOn.Contains(m.ModuleName)).ForEach(Visit);
+                    ordered.Add(module);
                 }
-                if (!visiting.Add(module.ModuleName))
-                {
-                    throw new InvalidOperationException($"Module '{module.ModuleName}' depends on itself.");
-                }
-                foreach (var name in module.DependsOn)
-                {
-                    Visit(m_modules.FirstOrDefault(m => m.ModuleName == name)
-                          ?? throw new InvalidOperationException($"Module '{module.ModuleName}' depends on the unknown module '{name}'."));
-                }
-                ordered.Add(module);
             }
 
             m_modules.ForEach(Visit);
