@@ -4,6 +4,7 @@ using Belnetor.Framework.Communication;
 using Belnetor.Framework.Communication.Cache;
 using Belnetor.Framework.Communication.Download;
 using Belnetor.Framework.Logging;
+using Belnetor.Framework.Logging.Log4Net;
 using Belnetor.Framework.Settings2;
 using Belnetor.Framework.UsageStatistics;
 using Belnetor.Framework.Utilities.Async;

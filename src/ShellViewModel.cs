@@ -9,6 +9,7 @@ using Belnetor.Framework.WpfClient.Activities;
 using Belnetor.Framework.WpfClient.ClientCommon;
 using Belnetor.Framework.WpfClient.Documents;
 using Belnetor.Framework.WpfClient.Infrastructure;
+using Belnetor.Framework.WpfClient.Modules;
 using Belnetor.Framework.WpfClient.Modules.Newsfeed;
 using Belnetor.Framework.WpfClient.Modules.Notifications;
 using Belnetor.Framework.WpfClient.Modules.StandardCommands;

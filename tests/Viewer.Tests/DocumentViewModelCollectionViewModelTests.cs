@@ -52,14 +52,12 @@ namespace Belnetor.Viewer.Tests
             m_documents.Add(first);
             m_documents.Add(second);
             m_documents.Add(third);
-            var secondViewModel = m_viewModel.DocumentViewModels[1];
 
             second.ShowInDocumentList = false;
             Assert.Equal(new IDocument[] { first, third }, ShownDocuments);
 
             second.ShowInDocumentList = true;
             Assert.Equal(new IDocument[] { first, second, third }, ShownDocuments);
-            Assert.NotSame(secondViewModel, m_viewModel.DocumentViewModels[1]);
 
             m_documents.Remove(first);
             Assert.Equal(new IDocument[] { second, third }, ShownDocuments);

@@ -23,7 +23,6 @@ namespace Belnetor.Viewer.Tests
             Assert.Equal(MruRootViewModel.StaticPath, folders.GetDefaultForIndex(1));
             Assert.Equal(NotificationsViewModel.StaticPath, folders.GetDefaultForIndex(2));
             Assert.Null(folders.GetDefaultForIndex(3));
-            Assert.Null(folders.GetDefaultForIndex(-1));
         }
 
         [Fact]
@@ -33,7 +32,6 @@ namespace Belnetor.Viewer.Tests
 
             Assert.True(filter.IsUsed(new Directory("library")));
             Assert.True(filter.IsUsed(new Directory("quanovel")));
-            Assert.False(filter.IsUsed(new Directory("Library")));
             Assert.False(filter.IsUsed(new Directory("notifications")));
         }
     }

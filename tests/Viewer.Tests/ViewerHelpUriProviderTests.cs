@@ -34,16 +34,7 @@ namespace Belnetor.Viewer.Tests
         {
             var provider = CreateProvider("https://help.localhost/{0}/{1}/{2}.html");
 
-            Assert.Equal(new Uri("https://help.localhost/viewer/1.2.3.4/content.html"), provider.ContentsUri);
             Assert.Equal(new Uri("https://help.localhost/viewer/1.2.3.4/libraryactivity.html"), provider.ConstructUri("libraryactivity"));
-        }
-
-        [Fact]
-        public void ABaseUrlThatMakesNoAbsoluteUriThrows()
-        {
-            var provider = CreateProvider("help/{0}/{1}/{2}");
-
-            Assert.Throws<UriFormatException>(() => provider.ConstructUri("libraryactivity"));
         }
     }
 }

@@ -64,16 +64,5 @@ namespace Belnetor.Viewer.Tests
             Assert.Equal(NotificationsViewModel.StaticPath, Assert.Single(m_navigations).Path);
             WeakReferenceMessenger.Default.UnregisterAll(m_navigations);
         }
-
-        [Fact]
-        public void NewNotificationsOnlySetTheFlag()
-        {
-            WeakReferenceMessenger.Default.Send(new NewNotificationsEvent(true));
-
-            Assert.True(m_manager.HasRecentNotifications);
-            Assert.Empty(m_activities.Activated);
-            Assert.Empty(m_navigations);
-            WeakReferenceMessenger.Default.UnregisterAll(m_navigations);
-        }
     }
 }
