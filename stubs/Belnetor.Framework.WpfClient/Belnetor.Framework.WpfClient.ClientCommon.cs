@@ -10,6 +10,7 @@ using Belnetor.Framework.Settings2;
 using Belnetor.Framework.Unity;
 using Prism.Modularity;
 using Unity;
+using Unity.Injection;
 using Unity.Lifetime;
 
 namespace Belnetor.Framework.WpfClient.ClientCommon
@@ -159,7 +160,7 @@ namespace Belnetor.Framework.WpfClient.ClientCommon
             Container.RegisterSingleton<Status.IStatusMessageManager, Status.StatusMessageManager>();
             Container.RegisterSingleton<Status.IStatusActionManager, Status.StatusActionManager>();
             Container.RegisterSingleton<Status.IErrorNotificationController, Status.ErrorNotificationController>();
-            Container.RegisterSingleton<Modules.Newsfeed.NewsItemsStatusManager>();
+            Container.RegisterSingleton<Modules.Newsfeed.NewsItemsStatusManager>(new InjectionConstructor(typeof(Activities.IActivityRegister), NewsActivityName));
             Container.RegisterSingleton<Modules.Notifications.NotificationController>();
             Container.RegisterSingleton<Modules.StandardCommands.StandardDialogs>();
             Container.RegisterType<Modules.StandardCommands.ISettingsController, Modules.StandardCommands.StandardDialogs>();

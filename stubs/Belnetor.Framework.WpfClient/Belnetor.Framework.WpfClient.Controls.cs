@@ -139,13 +139,20 @@ namespace Belnetor.Framework.WpfClient.Controls
     {
     }
 
+    /// <summary>
+    /// Shows its model as its content, so the data template for the model's type draws it.
+    /// </summary>
     public class GenericView<T> : ContentControl, IView<T>
         where T : class
     {
         public T Model
         {
             get => DataContext as T;
-            set => DataContext = value;
+            set
+            {
+                DataContext = value;
+                Content = value;
+            }
         }
     }
 

@@ -15,6 +15,7 @@ using Belnetor.Framework.Common;
 using Belnetor.Framework.Common.Logging;
 using Belnetor.Framework.FileStorage;
 using Belnetor.Framework.WpfClient.ChartRendering;
+using Belnetor.Framework.WpfClient.Modules.Binder.ViewModels;
 using Belnetor.Framework.WpfClient.Modules.EventSubscriptions;
 using Belnetor.Framework.WpfClient.Modules.Sharing;
 using Belnetor.Framework.Utilities;
@@ -595,6 +596,12 @@ namespace Belnetor.Framework.WpfClient.Documents
         public IDocument Document { get; }
 
         public BinderSelection Selection { get; }
+
+        /// <summary>
+        /// The binder's presentations, shown in its overview tree; the stand-in reads no binder
+        /// content, so there are none.
+        /// </summary>
+        public IReadOnlyList<PresentationViewProperties> Presentations { get; } = Array.Empty<PresentationViewProperties>();
 
         object IDocumentViewModel.View => View;
     }

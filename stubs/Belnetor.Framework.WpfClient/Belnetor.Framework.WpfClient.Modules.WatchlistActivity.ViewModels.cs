@@ -1,9 +1,10 @@
 // Stand-in for the framework's Belnetor.Framework.WpfClient.Modules.WatchlistActivity.ViewModels namespace; not the real code.
 using Belnetor.Framework.WpfClient.Activities;
+using Belnetor.Framework.WpfClient.ViewModels;
 
 namespace Belnetor.Framework.WpfClient.Modules.WatchlistActivity.ViewModels
 {
-    public sealed class WatchlistActivityViewModel : IActivityViewModel
+    public sealed class WatchlistActivityViewModel : IActivityViewModel, IHeaderInfoProvider<ExtendedHeader>
     {
         public WatchlistActivityViewModel(Activity activity, IMainMenuViewModel mainMenu, IToolBarViewModel toolBar)
         {
@@ -17,5 +18,7 @@ namespace Belnetor.Framework.WpfClient.Modules.WatchlistActivity.ViewModels
         public object MainMenu { get; }
 
         public object ToolBar { get; }
+
+        public ExtendedHeader HeaderInfo { get; } = new ExtendedHeader { Title = "Watchlist" };
     }
 }
