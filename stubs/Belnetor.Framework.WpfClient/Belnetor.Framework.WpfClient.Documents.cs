@@ -822,16 +822,21 @@ namespace Belnetor.Framework.WpfClient.Documents
     {
         public TextState(string dismissToolTip, string executeToolTip, string message, string shortMessage)
         {
+            Message = message;
         }
+
+        public string Message { get; }
     }
 
     /// <summary>
-    /// The change banner of a document whose file changed in storage: its state and new path.
+    /// The change banner of a document whose file changed in storage: its state, message and new
+    /// path.
     /// </summary>
     public class WpfDocumentChangeState : ViewModelBase
     {
         protected readonly IStorageRepository m_storageRepository;
         private DocumentChangeStatus m_state;
+        private string m_message;
 
         public WpfDocumentChangeState(IForeground foreground, IStorageRepository storageRepository, bool isPreview)
         {
@@ -854,6 +859,12 @@ namespace Belnetor.Framework.WpfClient.Documents
         }
 
         public Mri NewPath { get; private set; }
+
+        public string Message
+        {
+            get => m_message;
+            private set => UpdateProperty(ref m_message, value);
+        }
 
         protected virtual DateTimeOffset? LastModified => null;
 
@@ -880,6 +891,7 @@ namespace Belnetor.Framework.WpfClient.Documents
         protected Task SetState(DocumentChangeStatus state, Mri newPath, TextState textState, TextState textStateModified)
         {
             NewPath = newPath;
+            Message = textState.Message;
             State = state;
             return Task.CompletedTask;
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using Belnetor.Framework.AnalyticsProperties;
 using Belnetor.Framework.AnalyticsProperties.Stylesheet;
 using Belnetor.Framework.Browse.Actions;
@@ -90,7 +91,8 @@ namespace Belnetor.Framework.WpfClient.Modules.StyleSheet
     }
 
     /// <summary>
-    /// The style sheet editor: each new style sheet opens as a document of its own.
+    /// The style sheet editor: each new style sheet opens as a document of its own. It shows its
+    /// help and closes its documents.
     /// </summary>
     public abstract class StyleSheetActivityBase : DocumentActivityBase
     {
@@ -100,6 +102,8 @@ namespace Belnetor.Framework.WpfClient.Modules.StyleSheet
             : base(resolver, "Style sheet", null, documentCollection, commandBarService)
         {
             UsageCounter = usageCounter;
+            AddHandler(ApplicationCommands.Help, _ => showHelpTopic.Show("stylesheetactivity"));
+            AddHandler(CommonCommands.CloseDocument, document => Close((IDocument)(document ?? ActiveDocument)), document => (document ?? ActiveDocument) != null);
         }
 
         /// <summary>
@@ -119,6 +123,12 @@ namespace Belnetor.Framework.WpfClient.Modules.StyleSheet
         public virtual object CreateToolBar()
         {
             return null;
+        }
+
+        private void Close(IDocument document)
+        {
+            Documents.Remove(document);
+            document.Dispose();
         }
 
         public Task CreateNew(AnalysisStyleSheetSource source)
