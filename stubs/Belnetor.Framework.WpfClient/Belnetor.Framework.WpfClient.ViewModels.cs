@@ -38,7 +38,6 @@ namespace Belnetor.Framework.WpfClient.ViewModels
 
     public interface IHeaderInfoProvider<out THeader>
     {
-        THeader HeaderInfo { get; }
     }
 
     /// <summary>
