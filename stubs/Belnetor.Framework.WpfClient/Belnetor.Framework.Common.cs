@@ -1,6 +1,7 @@
 // Stand-in for the framework's Belnetor.Framework.Common namespace; not the real code.
 using System;
 using System.Linq;
+using System.Windows;
 
 namespace Belnetor.Framework.Common
 {
@@ -119,8 +120,7 @@ namespace Belnetor.Framework.Common
     }
 
     /// <summary>
-    /// Writes each report to the log. The framework also shows it to the user, which is a host
-    /// service the stand-in leaves out.
+    /// Writes each report to the log, and shows errors to the user in a message box.
     /// </summary>
     internal sealed class ErrorSink : IErrorSink
     {
@@ -133,17 +133,17 @@ namespace Belnetor.Framework.Common
 
         public void ReportError(Exception exception, string format = null, params object[] args)
         {
-            m_logger.LogError(exception, format == null ? exception.Message : string.Format(format, args));
+            Show(exception, format == null ? exception.Message : string.Format(format, args));
         }
 
         public void ReportUserError(Exception exception, string format, params object[] args)
         {
-            m_logger.LogError(exception, string.Format(format, args));
+            Show(exception, string.Format(format, args));
         }
 
         public void ReportUserError(string format, params object[] args)
         {
-            m_logger.LogError(null, string.Format(format, args));
+            Show(null, string.Format(format, args));
         }
 
         public void ReportWarning(string message)
@@ -153,7 +153,13 @@ namespace Belnetor.Framework.Common
 
         public void ReportFileError(Exception exception)
         {
-            m_logger.LogError(exception, exception.Message);
+            Show(exception, exception.Message);
+        }
+
+        private void Show(Exception exception, string message)
+        {
+            m_logger.LogError(exception, message);
+            Application.Current.Dispatcher.Invoke(() => MessageBox.Show(message, string.Empty, MessageBoxButton.OK, MessageBoxImage.Error));
         }
     }
 }

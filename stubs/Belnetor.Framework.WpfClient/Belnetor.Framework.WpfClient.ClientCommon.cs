@@ -1,9 +1,11 @@
 // Stand-in for the framework's Belnetor.Framework.WpfClient.ClientCommon namespace; not the real code.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Threading;
 using Belnetor.Framework.Common;
 using Belnetor.Framework.Common.Logging;
 using Belnetor.Framework.Settings2;
@@ -223,10 +225,23 @@ namespace Belnetor.Framework.WpfClient.ClientCommon
         }
 
         /// <summary>
-        /// Temporary files are removed once a day; the stand-in makes none.
+        /// Deletes the temporary files older than a day, now and once a day after.
         /// </summary>
         protected void RegisterDailyTemporaryFileCleanup()
         {
+            var timer = new DispatcherTimer { Interval = TimeSpan.FromDays(1) };
+            timer.Tick += (_, _) => DeleteOldTemporaryFiles();
+            timer.Start();
+            DeleteOldTemporaryFiles();
+        }
+
+        private static void DeleteOldTemporaryFiles()
+        {
+            var folder = new DirectoryInfo(Documents.SendDocumentAsEmailController.TemporaryFolder);
+            if (folder.Exists)
+            {
+                folder.GetFiles().Where(file => file.LastWriteTimeUtc < DateTime.UtcNow.AddDays(-1)).ToList().ForEach(file => file.Delete());
+            }
         }
     }
 }

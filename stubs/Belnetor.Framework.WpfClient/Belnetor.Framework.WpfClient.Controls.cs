@@ -64,6 +64,18 @@ namespace Belnetor.Framework.WpfClient.Controls
                 OpenShell(commandLineHandler.Links);
             }
         }
+
+        /// <summary>
+        /// Opens the links of a later start's command line.
+        /// </summary>
+        internal void OpenLinks(string[] args)
+        {
+            var commandLineHandler = new CommandLineHandler(args);
+            if (commandLineHandler.Links.Any())
+            {
+                OpenShell(commandLineHandler.Links);
+            }
+        }
     }
 
     /// <summary>
@@ -80,6 +92,12 @@ namespace Belnetor.Framework.WpfClient.Controls
             AddHandler(CommandManager.PreviewExecutedEvent, new ExecutedRoutedEventHandler((_, e) => { if (IsModelReady) Model.PreviewExecute(e); }));
             AddHandler(CommandManager.ExecutedEvent, new ExecutedRoutedEventHandler((_, e) => { if (IsModelReady) Model.Execute(e); }));
             AddHandler(CommandManager.CanExecuteEvent, new CanExecuteRoutedEventHandler((_, e) => { if (IsModelReady) Model.CanExecute(e); }));
+            // A key gesture matches only a command bound on the route; these bindings have no
+            // handlers, so the command still reaches the model.
+            foreach (var command in new[] { ApplicationCommands.Help, ApplicationCommands.Open, ApplicationCommands.Undo, ApplicationCommands.Redo })
+            {
+                CommandBindings.Add(new CommandBinding(command));
+            }
             AllowDrop = true;
             Drop += (_, e) => { if (IsModelReady && e.Data.GetData(DataFormats.FileDrop) is string[] files) Model.Open(files); };
         }

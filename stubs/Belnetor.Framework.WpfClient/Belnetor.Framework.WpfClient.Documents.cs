@@ -1105,11 +1105,17 @@ namespace Belnetor.Framework.WpfClient.Documents
         }
 
         /// <summary>
+        /// The folder of the copies sent; the daily cleanup empties it of old files.
+        /// </summary>
+        internal static string TemporaryFolder => Path.Combine(Path.GetTempPath(), "Quanovel Financial", "Sent");
+
+        /// <summary>
         /// Sends a copy saved to a temporary file.
         /// </summary>
         public async void SendDocument(ISaveDocumentCopy document, string extension)
         {
-            var localPath = Path.ChangeExtension(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()), extension);
+            Directory.CreateDirectory(TemporaryFolder);
+            var localPath = Path.ChangeExtension(Path.Combine(TemporaryFolder, Path.GetRandomFileName()), extension);
             await document.Save(new Mri(localPath), CancellationToken.None).ConfigureAwait(true);
             SendDocument(localPath, Path.GetFileName(localPath));
         }

@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using System.Windows.Threading;
 using Belnetor.Framework.Browse;
 
 namespace Belnetor.Framework.WpfClient.Infrastructure
@@ -147,12 +148,16 @@ namespace Belnetor.Framework.WpfClient.Infrastructure
     }
 
     /// <summary>
-    /// Progress is shown by the host's status bar; the stand-in shows nothing.
+    /// Returns when the task has ended, keeping the window responsive meanwhile; the progress
+    /// display itself is the host's status bar, which the stand-in leaves out.
     /// </summary>
     internal sealed class ProgressTrackerController : IProgressTrackerController
     {
         public void ShowProgressTracker(Task task, CancellationTokenSource cancellationTokenSource, string title)
         {
+            var frame = new DispatcherFrame();
+            task.ContinueWith(_ => frame.Continue = false, TaskScheduler.Default);
+            Dispatcher.PushFrame(frame);
         }
     }
 
