@@ -57,7 +57,7 @@ namespace Belnetor.Framework.Common.Extensions
             foreach (var item in source)
             {
                 yield return item;
-                foreach (var child in (children(item) ?? Enumerable.Empty<T>()).SelectRecursive(children))
+                foreach (var child in children(item).SelectRecursive(children))
                 {
                     yield return child;
                 }

@@ -15,7 +15,7 @@ namespace Belnetor.Framework.Common
 
         public Mri(string value)
         {
-            m_value = value ?? throw new ArgumentNullException(nameof(value));
+            m_value = value;
         }
 
         private int QueryStart => m_value.IndexOf('?');

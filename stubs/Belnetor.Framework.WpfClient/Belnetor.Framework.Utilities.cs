@@ -22,7 +22,7 @@ namespace Belnetor.Framework.Utilities
 
         private sealed class Release : IDisposable
         {
-            private InProgressFlag m_flag;
+            private readonly InProgressFlag m_flag;
 
             public Release(InProgressFlag flag)
             {
@@ -31,11 +31,7 @@ namespace Belnetor.Framework.Utilities
 
             public void Dispose()
             {
-                if (m_flag != null)
-                {
-                    m_flag.m_claims--;
-                    m_flag = null;
-                }
+                m_flag.m_claims--;
             }
         }
     }

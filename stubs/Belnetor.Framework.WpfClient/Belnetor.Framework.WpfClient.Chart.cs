@@ -1,6 +1,8 @@
 // Stand-in for the framework's Belnetor.Framework.WpfClient.Chart namespace; not the real code.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using Belnetor.Framework.Analytics.DynamicText;
 using Belnetor.Framework.Common;
 using Belnetor.Framework.Common.Logging;
 using Belnetor.Framework.WpfClient.Infrastructure;
@@ -43,7 +45,7 @@ namespace Belnetor.Framework.WpfClient.Chart
 
     /// <summary>
     /// A chart's view model. Its command bars end with the properties bar. Its annotation tools
-    /// come from the renderer, which the stand-in has only as plain entries.
+    /// come from the renderer, which the stand-in leaves out, so it has none.
     /// </summary>
     public abstract class ChartViewModelBase : AnalysisViewModelBase
     {
@@ -54,7 +56,7 @@ namespace Belnetor.Framework.WpfClient.Chart
         {
         }
 
-        public virtual IEnumerable<OrnamentToolInformation> AnnotationTools => new[] { new OrnamentToolInformation(), new OrnamentToolInformation(), new OrnamentToolInformation() };
+        public virtual IEnumerable<OrnamentToolInformation> AnnotationTools => Array.Empty<OrnamentToolInformation>();
 
         protected override void GetCommandBarsOverride(IList<ICommandBar> commandBars)
         {
@@ -63,11 +65,13 @@ namespace Belnetor.Framework.WpfClient.Chart
         }
 
         /// <summary>
-        /// The command may run; the expression editor it opens is host UI.
+        /// The parameter, else the first selected value, must be an editable item.
         /// </summary>
         protected bool CanExecuteEditDynamicText(object value)
         {
-            return true;
+            value = value ?? SelectedValues.FirstOrDefault();
+            var item = (value as IEditableDynamicTextItemSource)?.EditableItem ?? value as IEditableDynamicTextItem;
+            return item?.ExpressionContext is IExpressionContextData;
         }
 
         private sealed class PropertiesCommandBar : ICommandBar

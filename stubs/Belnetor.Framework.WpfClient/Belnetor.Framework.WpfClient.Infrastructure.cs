@@ -24,7 +24,7 @@ namespace Belnetor.Framework.WpfClient.Infrastructure
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-            if (propertyName != null && m_observers.TryGetValue(propertyName, out var observer))
+            if (m_observers.TryGetValue(propertyName, out var observer))
             {
                 observer();
             }

@@ -1,6 +1,7 @@
 // Stand-in for the framework's Belnetor.Framework.WpfClient.Modules.DocumentBrowser.ViewModels namespace; not the real code.
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using Belnetor.Framework.Common;
@@ -94,6 +95,13 @@ namespace Belnetor.Framework.WpfClient.Modules.DocumentBrowser.ViewModels
 
             ReadFolders();
             WeakReferenceMessenger.Default.RegisterAll(this);
+            ((INotifyCollectionChanged)recentFiles.RecentFiles).CollectionChanged += (_, _) =>
+            {
+                if (MruRootViewModel.StaticPath.Equals(Folder))
+                {
+                    ShowFolder(Folder);
+                }
+            };
         }
 
         public IReadOnlyList<DocumentBrowserItemViewModel> Roots
