@@ -7,7 +7,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using System.Xml.Linq;
 using Belnetor.Framework.Common;
 using Belnetor.Framework.WpfClient.Documents;
 using Belnetor.Framework.WpfClient.Infrastructure;
@@ -69,14 +68,10 @@ namespace Belnetor.Framework.WpfClient.Activities
 
     public interface IActiveDocumentProvider
     {
-        bool HasActiveDocument { get; }
-
-        Task<XDocument> GetXDocument(bool embedInHouseSeries);
     }
 
     public interface IApplicationService
     {
-        void Shutdown();
     }
 
     public interface IDocumentActivity

@@ -137,8 +137,6 @@ namespace Belnetor.Framework.WpfClient.Infrastructure
 
     public interface IHelpUriProvider
     {
-        Uri ContentsUri { get; }
-
         Uri ConstructUri(string topic);
     }
 

@@ -74,11 +74,7 @@ namespace Belnetor.Framework.WpfClient.Modules.AutoRecovery
         }
 
         [Setting(true)]
-        public bool Enabled
-        {
-            get => (bool)GetValue();
-            set => SetValue(value);
-        }
+        public bool Enabled => (bool)GetValue();
     }
 
     public interface IAutoRecoverySettings

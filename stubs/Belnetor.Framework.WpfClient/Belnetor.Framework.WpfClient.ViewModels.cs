@@ -64,28 +64,23 @@ namespace Belnetor.Framework.WpfClient.ViewModels
 
     /// <summary>
     /// Settings whose properties read and write through GetValue and SetValue: a stored value, as
-    /// the type of the default, else the default from the metadata. Changes are stored at once when
-    /// autoSave is set.
+    /// the type of the default, else the default from the metadata. Changes are stored at once.
     /// </summary>
     public abstract class AutoSaveSettingsViewModel : ViewModelBase
     {
         private readonly ISettingsMetadata m_metadata;
         private readonly ISettingsSource m_settingsSource;
-        private readonly bool m_autoSave;
-        private readonly Dictionary<string, object> m_changes = new Dictionary<string, object>();
 
         protected AutoSaveSettingsViewModel(ILogger logger, IErrorSink errorSink, ISettingsMetadata metadata, ISettingsSource settingsSource, bool autoSave)
         {
             m_metadata = metadata;
             m_settingsSource = settingsSource;
-            m_autoSave = autoSave;
         }
 
         protected object GetValue([CallerMemberName] string name = null)
         {
             var defaultValue = m_metadata.GetDefault(name);
-            return m_changes.TryGetValue(name, out var changed) ? changed
-                : !m_settingsSource.TryGetValue(name, out var stored) ? defaultValue
+            return !m_settingsSource.TryGetValue(name, out var stored) ? defaultValue
                 : defaultValue == null ? stored
                 : Convert.ChangeType(stored, defaultValue.GetType(), CultureInfo.InvariantCulture);
         }
@@ -97,14 +92,7 @@ namespace Belnetor.Framework.WpfClient.ViewModels
                 return;
             }
 
-            if (m_autoSave)
-            {
-                m_settingsSource.SetValue(name, value);
-            }
-            else
-            {
-                m_changes[name] = value;
-            }
+            m_settingsSource.SetValue(name, value);
             OnPropertyChanged(name);
         }
     }
