@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
+using System.Windows.Threading;
 using System.Xml.Linq;
 using Belnetor.Framework.Analytics;
 using Belnetor.Framework.Analytics.Document.ManuscriptDataModel;
@@ -646,15 +647,28 @@ namespace Belnetor.Framework.WpfClient.Documents
 
     public sealed class PreviewBinderDocument : DocumentBase, IUpdatableFileDocument
     {
+        private readonly IStorageRepository m_storageRepository;
+        private IReadOnlyList<PresentationViewProperties> m_presentations = Array.Empty<PresentationViewProperties>();
+
         public PreviewBinderDocument(IUnityContainer container, IUsageCounter usageCounter, ILogger logger, IErrorSink errorSink, IForeground foreground, IStorageRepository storageRepository)
             : base(container, usageCounter, logger, errorSink)
         {
+            m_storageRepository = storageRepository;
             DocumentChangeState = new WpfDocumentChangeState(foreground, storageRepository, IsPreview);
         }
 
         public override string DocumentType => nameof(PreviewBinderDocument);
 
         public Mri Path { get; private set; }
+
+        /// <summary>
+        /// The presentations the binder names, in its order.
+        /// </summary>
+        public IReadOnlyList<PresentationViewProperties> Presentations
+        {
+            get => m_presentations;
+            private set => UpdateProperty(ref m_presentations, value);
+        }
 
         public bool HasSource => Path != null;
 
@@ -665,15 +679,24 @@ namespace Belnetor.Framework.WpfClient.Documents
         }
 
         /// <summary>
-        /// A binder's content comes from the storage server, which the stand-in does not reach: the
-        /// document keeps only its path and name.
+        /// A local binder is read from disk in the stand-in's own format (README): the root's
+        /// presentation elements, each naming a document file (relative to the binder's folder) and
+        /// a presentation id in it. The storage server is not reached, so a server binder has none.
         /// </summary>
-        public Task Open(Mri path, CancellationToken cancellationToken)
+        public async Task Open(Mri path, CancellationToken cancellationToken)
         {
             Path = path.WithoutQuery();
             Name = path.FileNameWithoutExtension;
+            Presentations = Array.Empty<PresentationViewProperties>();
+            if (m_storageRepository.TryResolveLocalPath(path, out var localPath))
+            {
+                Presentations = await Task.Run(() => XDocument.Load(localPath).Root.Elements("presentation")
+                    .Select(presentation => new PresentationViewProperties(
+                        new Mri(System.IO.Path.GetFullPath((string)presentation.Attribute("document"), System.IO.Path.GetDirectoryName(localPath))),
+                        (Guid)presentation.Attribute("id")))
+                    .ToList(), cancellationToken).ConfigureAwait(true);
+            }
             State = DocumentState.Loaded;
-            return Task.CompletedTask;
         }
 
         public bool IsLoadedFromPath(Mri path)
@@ -709,6 +732,13 @@ namespace Belnetor.Framework.WpfClient.Documents
             view.Model = this;
             Document = document;
             Selection = selection;
+            document.PropertyChanged += (o, e) =>
+            {
+                if (e.PropertyName == nameof(PreviewBinderDocument.Presentations))
+                {
+                    OnPropertyChanged(nameof(Presentations));
+                }
+            };
         }
 
         public IDocument Document { get; }
@@ -716,10 +746,10 @@ namespace Belnetor.Framework.WpfClient.Documents
         public BinderSelection Selection { get; }
 
         /// <summary>
-        /// The binder's presentations, shown in its overview tree; the stand-in reads no binder
-        /// content, so there are none.
+        /// The binder's presentations, shown in its overview tree; they follow the document when
+        /// it reloads with another binder.
         /// </summary>
-        public IReadOnlyList<PresentationViewProperties> Presentations { get; } = Array.Empty<PresentationViewProperties>();
+        public IReadOnlyList<PresentationViewProperties> Presentations => ((PreviewBinderDocument)Document).Presentations;
 
         object IDocumentViewModel.View => View;
     }
@@ -770,21 +800,42 @@ namespace Belnetor.Framework.WpfClient.Documents
     }
 
     /// <summary>
-    /// Finds open documents by path and brings one forward at a presentation.
+    /// Finds open documents by path, opening one through the activities when it is not open yet,
+    /// and brings one forward at a presentation.
     /// </summary>
     public sealed class DocumentManager : IDocumentManager
     {
         private readonly IDocumentCollection m_documents;
+        private readonly IResolver m_resolver;
 
         public DocumentManager(IDocumentCollection documents, IResolver resolver)
         {
             m_documents = documents;
+            m_resolver = resolver;
         }
 
+        /// <summary>
+        /// The activity adds a document before its load has ended, and the load then shows the
+        /// document's first presentation; so the document is returned once it is no longer loading.
+        /// </summary>
         public IFileDocument GetOpenDocument(Mri path)
         {
-            return m_documents.OfType<IFileDocument>().FirstOrDefault(document => document.IsLoadedFromPath(path))
+            if (!m_documents.OfType<IFileDocument>().Any(document => document.IsLoadedFromPath(path)))
+            {
+                m_resolver.Resolve<Activities.IActivityRegister>().Open(new[] { path }, "document");
+            }
+
+            var openDocument = m_documents.OfType<IFileDocument>().FirstOrDefault(document => document.IsLoadedFromPath(path))
                    ?? throw new InvalidOperationException($"'{path}' is not open.");
+            var loading = new DispatcherFrame();
+            PropertyChangedEventHandler stateChanged = (o, e) => loading.Continue = openDocument.State == DocumentState.Loading;
+            openDocument.PropertyChanged += stateChanged;
+            if (openDocument.State == DocumentState.Loading)
+            {
+                Dispatcher.PushFrame(loading);
+            }
+            openDocument.PropertyChanged -= stateChanged;
+            return openDocument;
         }
 
         public void OpenDocument(IFileDocument document, Guid presentationId)

@@ -9,6 +9,12 @@ namespace Belnetor.Framework.WpfClient.Modules.Binder.ViewModels
     /// </summary>
     public sealed class PresentationViewProperties
     {
+        public PresentationViewProperties(Mri actualDocumentPath, Guid presentationId)
+        {
+            ActualDocumentPath = actualDocumentPath;
+            PresentationId = presentationId;
+        }
+
         public Mri ActualDocumentPath { get; }
 
         public Guid PresentationId { get; }

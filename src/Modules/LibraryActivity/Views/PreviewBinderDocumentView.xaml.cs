@@ -43,6 +43,15 @@ namespace Belnetor.Viewer.Modules.LibraryActivity.Views
 			}
 		}
 
+		/// <summary>
+		/// The selected node becomes the model's selection, which the library toolbar's "Open as
+		/// library" follows.
+		/// </summary>
+		private void OverviewTree_SelectedItemChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<object> e)
+		{
+			Model.Selection.SelectedItem = e.NewValue;
+		}
+
 		#endregion
 	}
 }
