@@ -116,12 +116,30 @@ namespace Belnetor.Framework.Analytics
         }
 
         /// <summary>
-        /// Records the style sheet and marks the manuscript changed.
+        /// The analyses read last, as load data that LoadFromData takes back.
+        /// </summary>
+        internal ManuscriptLoadData Content => new ManuscriptLoadData { Analyses = m_analyses };
+
+        /// <summary>
+        /// Puts the given content and changed flag in place of the current ones and gives those
+        /// back. The flag is set first, so that those who listen for the data change see it.
+        /// </summary>
+        internal (ManuscriptLoadData Content, bool IsDirty) Replace(ManuscriptLoadData content, bool isDirty)
+        {
+            var current = (Content, IsManuscriptDirty);
+            IsManuscriptDirty = isDirty;
+            LoadFromData(content);
+            return current;
+        }
+
+        /// <summary>
+        /// Records the style sheet, marks the manuscript changed and tells of the change.
         /// </summary>
         public void ApplyStyleSheet(Mri styleSheet)
         {
             StyleSheet = styleSheet;
             IsManuscriptDirty = true;
+            ManuscriptDataChanged?.Invoke(this, EventArgs.Empty);
         }
 
         public IAutoSaveSnapshot GenerateSnapshot()

@@ -847,8 +847,7 @@ namespace Belnetor.Framework.WpfClient.Documents
         public bool IsPreview { get; set; }
 
         /// <summary>
-        /// The document whose file the banner watches, once it is attached; the stand-in's storage
-        /// sends no changes to watch for.
+        /// The document whose file the banner watches, once it is attached.
         /// </summary>
         protected IFileDocument Document { get; set; }
 
@@ -886,6 +885,14 @@ namespace Belnetor.Framework.WpfClient.Documents
         protected virtual Task HandleDocumentChanged(ItemUpdatedPayload payload)
         {
             return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Where OpenDocumentWatcher hands a change of the document's file.
+        /// </summary>
+        internal Task OnDocumentChanged(ItemUpdatedPayload payload)
+        {
+            return HandleDocumentChanged(payload);
         }
 
         protected Task SetState(DocumentChangeStatus state, Mri newPath, TextState textState, TextState textStateModified)
@@ -928,12 +935,70 @@ namespace Belnetor.Framework.WpfClient.Documents
     }
 
     /// <summary>
-    /// Watches the open documents' files in storage; the stand-in storage sends no changes.
+    /// Watches the local files of the collection's documents, from when a document is added (and
+    /// again when its path changes) until it is removed. A change of the file is handed to the
+    /// document's change banner on the UI thread as Updated, a rename as Renamed with the new path
+    /// (as Updated when another file takes the watched name), a delete as Recycled.
     /// </summary>
     public sealed class OpenDocumentWatcher
     {
+        private readonly IStorageRepository m_storageRepository;
+        private readonly SynchronizationContext m_uiContext = SynchronizationContext.Current;
+        private readonly Dictionary<IUpdatableFileDocument, FileSystemWatcher> m_watchers = new Dictionary<IUpdatableFileDocument, FileSystemWatcher>();
+
         public OpenDocumentWatcher(IDocumentCollection documents, IStorageRepository storageRepository)
         {
+            m_storageRepository = storageRepository;
+            documents.CollectionChanged += (o, e) =>
+            {
+                e.OldItems?.OfType<IUpdatableFileDocument>().ForEach(document =>
+                {
+                    document.PropertyChanged -= HandleDocumentPropertyChanged;
+                    Unwatch(document);
+                });
+                e.NewItems?.OfType<IUpdatableFileDocument>().ForEach(document =>
+                {
+                    document.PropertyChanged += HandleDocumentPropertyChanged;
+                    Watch(document);
+                });
+            };
+        }
+
+        private void HandleDocumentPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(IFileDocument.Path))
+            {
+                Watch((IUpdatableFileDocument)sender);
+            }
+        }
+
+        private void Watch(IUpdatableFileDocument document)
+        {
+            Unwatch(document);
+            if (document.Path == null || !m_storageRepository.TryResolveLocalPath(document.Path, out var localPath) || !Directory.Exists(Path.GetDirectoryName(localPath)))
+            {
+                return;
+            }
+
+            var watcher = new FileSystemWatcher(Path.GetDirectoryName(localPath), Path.GetFileName(localPath));
+            watcher.Changed += (o, e) => Hand(document, EventSubscription.UpdateType.Updated, null);
+            watcher.Renamed += (o, e) => Hand(document, e.FullPath == localPath ? EventSubscription.UpdateType.Updated : EventSubscription.UpdateType.Renamed, new Mri(e.FullPath));
+            watcher.Deleted += (o, e) => Hand(document, EventSubscription.UpdateType.Recycled, null);
+            watcher.EnableRaisingEvents = true;
+            m_watchers[document] = watcher;
+        }
+
+        private void Unwatch(IUpdatableFileDocument document)
+        {
+            if (m_watchers.Remove(document, out var watcher))
+            {
+                watcher.Dispose();
+            }
+        }
+
+        private void Hand(IUpdatableFileDocument document, EventSubscription.UpdateType update, Mri newPath)
+        {
+            m_uiContext.Post(_ => document.DocumentChangeState.OnDocumentChanged(new ItemUpdatedPayload(update, newPath)), null);
         }
     }
 

@@ -1,9 +1,12 @@
 // Stand-in for the framework's Belnetor.Framework.WpfClient.Modules.StyleSheet namespace; not the real code.
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using System.Xml.Linq;
 using Belnetor.Framework.AnalyticsProperties;
 using Belnetor.Framework.AnalyticsProperties.Stylesheet;
 using Belnetor.Framework.Browse.Actions;
@@ -16,6 +19,7 @@ using Belnetor.Framework.WpfClient.Chart;
 using Belnetor.Framework.WpfClient.Controls;
 using Belnetor.Framework.WpfClient.Documents;
 using Belnetor.Framework.WpfClient.Infrastructure;
+using Belnetor.Framework.WpfClient.Modules.AutoRecovery;
 using Belnetor.Framework.WpfClient.PieChart;
 using Belnetor.Framework.WpfClient.ViewModels;
 using Belnetor.Framework.WpfClient.ViewModels.StyleSheet;
@@ -67,11 +71,29 @@ namespace Belnetor.Framework.WpfClient.Modules.StyleSheet
 
     /// <summary>
     /// The style sheets used last, newest first: each described by its name, with its path as
-    /// data. The list raises its changes.
+    /// data. The list raises its changes. It is kept in a file under the local application data
+    /// folder, one path a line: read when the service is made, written on each change.
     /// </summary>
     internal sealed class MostRecentlyUsedStyleSheetService : IMostRecentlyUsedStyleSheetService
     {
         private readonly ObservableCollection<ValueDescription<Mri, string>> m_styleSheets = new ObservableCollection<ValueDescription<Mri, string>>();
+        private readonly string m_file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Quanovel Financial", "RecentStyleSheets.txt");
+
+        public MostRecentlyUsedStyleSheetService()
+        {
+            if (File.Exists(m_file))
+            {
+                foreach (var line in Enumerable.Reverse(File.ReadAllLines(m_file)))
+                {
+                    Add(new Mri(line));
+                }
+            }
+            m_styleSheets.CollectionChanged += (o, e) =>
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(m_file));
+                File.WriteAllLines(m_file, m_styleSheets.Select(entry => entry.Value.ToString()));
+            };
+        }
 
         public IEnumerable<ValueDescription<Mri, string>> StyleSheets => m_styleSheets;
 
@@ -92,9 +114,10 @@ namespace Belnetor.Framework.WpfClient.Modules.StyleSheet
 
     /// <summary>
     /// The style sheet editor: each new style sheet opens as a document of its own. It shows its
-    /// help and closes its documents.
+    /// help and closes its documents, and tells its auto-recovery of each document opened and
+    /// closed, so that the style sheets open at closing come back at the next start.
     /// </summary>
-    public abstract class StyleSheetActivityBase : DocumentActivityBase
+    public abstract class StyleSheetActivityBase : DocumentActivityBase, IAutoSaveUser
     {
         protected StyleSheetActivityBase(IResolver resolver, IActionSource actionSource, IDocumentCollection documentCollection, IShowHelpTopic showHelpTopic, IUsageCounter usageCounter,
                                          IErrorSink errorSink, ICommandBarService commandBarService, IProgressTrackerController progressTrackerController, IStyleSheetState styleSheetState,
@@ -128,6 +151,7 @@ namespace Belnetor.Framework.WpfClient.Modules.StyleSheet
         private void Close(IDocument document)
         {
             Documents.Remove(document);
+            GetAutoRecovery().DocumentClosed(document);
             document.Dispose();
         }
 
@@ -136,10 +160,64 @@ namespace Belnetor.Framework.WpfClient.Modules.StyleSheet
             var document = Resolver.Resolve<IDocumentFactory>().Create<StyleSheetDocument>();
             document.Load(source.AnalysisName);
             Documents.Add(document);
+            GetAutoRecovery().DocumentOpened(document, new AutoSaver(document, source.AnalysisName));
             Documents.ActiveDocument = document;
             UsageCounter.Increment(CounterRoot + "StyleSheet.CreateNew");
             Activate();
             return Task.CompletedTask;
+        }
+
+        public bool HasOpenItems => Documents.Count > 0;
+
+        public string ItemDescription => "style sheets";
+
+        public IAutoRecovery GetAutoRecovery()
+        {
+            return Resolver.Resolve<IAutoRecovery>();
+        }
+
+        public IEnumerable<IDirtyItem> GetUnsavedItems()
+        {
+            return Array.Empty<IDirtyItem>();
+        }
+
+        /// <summary>
+        /// Recreates each saved style sheet document with its analysis and name.
+        /// </summary>
+        public void OpenAutoSave(XDocument[] documents)
+        {
+            foreach (var saved in documents)
+            {
+                var analysisName = (string)saved.Root.Element(AutoSaveXmlInfo.XmlNamespace + "Analysis");
+                var document = Resolver.Resolve<IDocumentFactory>().Create<StyleSheetDocument>();
+                document.Load(analysisName);
+                document.Name = (string)saved.Root.Element(AutoSaveXmlInfo.XmlNamespace + "Name");
+                Documents.Add(document);
+                GetAutoRecovery().DocumentOpened(document, new AutoSaver(document, analysisName));
+                Documents.ActiveDocument = document;
+            }
+        }
+
+        /// <summary>
+        /// Writes a style sheet document's analysis and name, as OpenAutoSave reads them.
+        /// </summary>
+        private sealed class AutoSaver : IAutoSaver
+        {
+            private readonly IDocument m_document;
+            private readonly string m_analysisName;
+
+            public AutoSaver(IDocument document, string analysisName)
+            {
+                m_document = document;
+                m_analysisName = analysisName;
+            }
+
+            public XDocument Generate()
+            {
+                return new XDocument(new XElement(AutoSaveXmlInfo.XmlNamespace + "document",
+                    new XElement(AutoSaveXmlInfo.XmlNamespace + "Analysis", m_analysisName),
+                    new XElement(AutoSaveXmlInfo.XmlNamespace + "Name", m_document.Name)));
+            }
         }
     }
 

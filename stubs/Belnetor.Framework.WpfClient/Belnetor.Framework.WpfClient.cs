@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
@@ -174,11 +175,27 @@ namespace Belnetor.Framework.WpfClient
     }
 
     /// <summary>
-    /// The recently used files, newest first; the list raises its changes.
+    /// The recently used files, newest first; the list raises its changes. It is kept in a file
+    /// under the local application data folder, one path a line: read when the service is made,
+    /// written on each change.
     /// </summary>
     public sealed class RecentFileService : IRecentFilesService
     {
         private readonly ObservableCollection<ValueDescription<PinnableMri>> m_recentFiles = new ObservableCollection<ValueDescription<PinnableMri>>();
+        private readonly string m_file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Quanovel Financial", "RecentFiles.txt");
+
+        public RecentFileService()
+        {
+            if (File.Exists(m_file))
+            {
+                Add(Enumerable.Reverse(File.ReadAllLines(m_file)).Select(line => new Mri(line)));
+            }
+            m_recentFiles.CollectionChanged += (o, e) =>
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(m_file));
+                File.WriteAllLines(m_file, m_recentFiles.Select(entry => entry.Value.Mri.ToString()));
+            };
+        }
 
         public IEnumerable<ValueDescription<PinnableMri>> RecentFiles => m_recentFiles;
 

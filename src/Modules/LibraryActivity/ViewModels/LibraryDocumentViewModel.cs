@@ -205,6 +205,11 @@ namespace Belnetor.Viewer.Modules.LibraryActivity.ViewModels
                 GetLabels().IgnoreExceptions(m_logger);
                 OnPropertyChanged(nameof(HeaderInfo));
             }
+            // AnalysisError falls back to the document's error while nothing is selected.
+            if (e.PropertyName == nameof(DocumentBase.ErrorMessage))
+            {
+                OnPropertyChanged(nameof(AnalysisError));
+            }
             if (e.PropertyName == nameof(IDocumentWithFileMeta.FileMeta) && !m_labelsChangeFlag.IsClaimed)
             {
                 //Update DocumentLabels when FileMeta is changed and DocumentLabels is not inprogress
