@@ -75,11 +75,6 @@ namespace Belnetor.Framework.Analytics
         public IEnumerable<SeriesName> UsedSeriesNames => Enumerable.Empty<SeriesName>();
 
         /// <summary>
-        /// The style sheet applied last; the stand-in engine only records it.
-        /// </summary>
-        public Mri StyleSheet { get; private set; }
-
-        /// <summary>
         /// Every analysis below the root, depth first; none before the first load.
         /// </summary>
         private IEnumerable<AnalysisNode> Analyses => AnalysisTreeRoot?.Children.SelectRecursive(node => node.Children) ?? Enumerable.Empty<AnalysisNode>();
@@ -133,11 +128,11 @@ namespace Belnetor.Framework.Analytics
         }
 
         /// <summary>
-        /// Records the style sheet, marks the manuscript changed and tells of the change.
+        /// Marks the manuscript changed and tells of the change; the stand-in engine restyles
+        /// nothing.
         /// </summary>
         public void ApplyStyleSheet(Mri styleSheet)
         {
-            StyleSheet = styleSheet;
             IsManuscriptDirty = true;
             ManuscriptDataChanged?.Invoke(this, EventArgs.Empty);
         }

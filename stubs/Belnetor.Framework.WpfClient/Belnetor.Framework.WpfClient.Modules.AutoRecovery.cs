@@ -56,8 +56,6 @@ namespace Belnetor.Framework.WpfClient.Modules.AutoRecovery
 
         IAutoRecovery GetAutoRecovery();
 
-        IEnumerable<IDirtyItem> GetUnsavedItems();
-
         void OpenAutoSave(XDocument[] documents);
     }
 
@@ -211,7 +209,7 @@ namespace Belnetor.Framework.WpfClient.Modules.AutoRecovery
         private readonly IActivity m_activity;
         private readonly IAutoRecoveryPersistence m_persistence;
 
-        public AutoRecoveryManager(IActivity activity, bool isPrimary, IAutoRecovery autoRecovery, IAutoRecoveryPersistence persistence)
+        public AutoRecoveryManager(IActivity activity, bool isPrimary, IAutoRecoveryPersistence persistence)
         {
             m_activity = activity;
             m_persistence = persistence;

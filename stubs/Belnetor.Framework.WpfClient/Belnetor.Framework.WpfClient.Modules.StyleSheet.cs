@@ -176,11 +176,6 @@ namespace Belnetor.Framework.WpfClient.Modules.StyleSheet
             return Resolver.Resolve<IAutoRecovery>();
         }
 
-        public IEnumerable<IDirtyItem> GetUnsavedItems()
-        {
-            return Array.Empty<IDirtyItem>();
-        }
-
         /// <summary>
         /// Recreates each saved style sheet document with its analysis and name.
         /// </summary>
