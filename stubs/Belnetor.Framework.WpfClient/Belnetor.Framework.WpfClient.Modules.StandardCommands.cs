@@ -1,6 +1,7 @@
 // Stand-in for the framework's Belnetor.Framework.WpfClient.Modules.StandardCommands namespace; not the real code.
 using System.Reflection;
 using System.Windows;
+
 namespace Belnetor.Framework.WpfClient.Modules.StandardCommands
 {
     public interface ISettingsController
