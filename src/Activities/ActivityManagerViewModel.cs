@@ -66,7 +66,7 @@ namespace Belnetor.Viewer.Activities
             m_usageCounter = usageCounter;
             m_state = state;
 
-            m_commandHelper = new RoutedCommandHelper(() => SelectedActivity.Activity as ICommandTarget);
+            m_commandHelper = new RoutedCommandHelper(() => SelectedActivity?.Activity as ICommandTarget);
             resetManager.InitializationCompleted += OnInitializationCompleted;
 
             // Every selection change broadcasts ActivityChangedEvent.
@@ -232,7 +232,7 @@ namespace Belnetor.Viewer.Activities
             SelectedActivity = ActivityViewModels.FirstOrDefault(a => a.Activity == activity);
         }
 
-        public IActivity Current => SelectedActivity.Activity;
+        public IActivity Current => SelectedActivity?.Activity;
 
         public void Activate(int index)
         {
@@ -305,7 +305,7 @@ namespace Belnetor.Viewer.Activities
             allAutoSaveUsers.Select(a => a.GetAutoRecovery())
                             .ForEach(a =>
                             {
-                                a.PersistAndFlush();
+                                WaitWithDispatcher.Wait(a.PersistAndFlush());
                                 a.Terminate();
                             });
 
@@ -360,7 +360,7 @@ namespace Belnetor.Viewer.Activities
 
                 // The name is stored so OnInitializationCompleted can restore this activity on the
                 // next start.
-                m_state.CurrentActivity = m_selectedActivity.Activity.Name;
+                m_state.CurrentActivity = m_selectedActivity?.Activity.Name;
 
                 // The old activity leaves the foreground before the new one enters it.
                 if (oldActivity?.Activity is IForegroundAware oldForegroundAwareActivity)

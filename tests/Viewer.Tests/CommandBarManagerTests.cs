@@ -116,13 +116,18 @@ namespace Belnetor.Viewer.Tests
         }
 
         [Fact]
-        public void NoContextLeavesNoBars()
+        public void NoContextLeavesNoBarsAndBarsShownThenCanBeActivated()
         {
             Select(new Context("FileBar", "ChartBar"));
 
             Select(null);
 
             Assert.Empty(m_manager.CommandBars);
+
+            m_manager.Show(new Bar("FileBar"));
+            m_manager.Show(new Bar("ChartBar"));
+            m_manager.ActivateCommandBarGroup("ChartBar");
+            Assert.Equal(1, m_manager.SelectedBar);
         }
     }
 }

@@ -142,8 +142,8 @@ namespace Belnetor.Viewer.Modules.CommandBar
 
         private void HandleActiveCommandBarChanged()
         {
-            // Abort if working while clearing/refreshing.
-            if (m_isWorking.IsClaimed)
+            // Abort if working while clearing/refreshing, or with no context to remember the bar for.
+            if (m_isWorking.IsClaimed || m_commandBarContextProvider.CommandBarContext is null)
             {
                 return;
             }
