@@ -50,7 +50,7 @@ namespace Belnetor.Framework.WpfClient.Modules.FileStore
         }
     }
 
-    public sealed class MoveOperation
+    public sealed class CopyOperation
     {
         public IList<Mri> SourceUriList { get; } = new List<Mri>();
     }
@@ -73,7 +73,7 @@ namespace Belnetor.Framework.WpfClient.Modules.FileStore
         /// <summary>
         /// Puts the operation's sources on the clipboard, one path a line.
         /// </summary>
-        public static void SetOperation(IClipboardAccessor clipboard, IStorageRepository storage, MoveOperation operation)
+        public static void SetOperation(IClipboardAccessor clipboard, IStorageRepository storage, CopyOperation operation)
         {
             clipboard.SetText(string.Join("\n", operation.SourceUriList));
         }

@@ -252,18 +252,18 @@ namespace Belnetor.Viewer.Modules.LibraryActivity
 		}
 
 		/// <summary>
-		/// The path goes onto the file-store clipboard as a move operation with this one source.
+		/// The path goes onto the file-store clipboard as a copy operation with this one source.
 		/// </summary>
 		private void ExecuteCopyPath(object parameter)
 		{
 			var fileDocument = parameter as IFileDocument;
 			if(fileDocument != null && fileDocument.Path != null)
 			{
-				var moveOperation = new MoveOperation();
+				var copyOperation = new CopyOperation();
 
-				moveOperation.SourceUriList.Add(fileDocument.Path);
+				copyOperation.SourceUriList.Add(fileDocument.Path);
 
-				FileStoreClipboardManager.SetOperation(m_clipboard, m_storage, moveOperation);
+				FileStoreClipboardManager.SetOperation(m_clipboard, m_storage, copyOperation);
 			}
 		}
 

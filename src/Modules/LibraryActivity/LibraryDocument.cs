@@ -703,11 +703,11 @@ namespace Belnetor.Viewer.Modules.LibraryActivity {
       // document's lifetime. A later Path change or a failed fetch does not trigger a new request.
       if (m_directoryTask == null) {
         m_directoryTask = StorageRepository.GetDirectoryItem(Path.ParentPath(), CachePreference.PreferCacheEvenIfExpired);
-        // The command stays disabled until the fetch finishes, so requery is forced on completion
-        // to let the UI re-evaluate CanExecute.
+        // The command stays disabled until the fetch finishes, so requery is forced on completion,
+        // back on the UI thread, to let the UI re-evaluate CanExecute.
         m_directoryTask.ContinueWith(t => {
           CommandManager.InvalidateRequerySuggested();
-        }, TaskScheduler.Current).IgnoreExceptions(Logger);
+        }, TaskScheduler.FromCurrentSynchronizationContext()).IgnoreExceptions(Logger);
         m_directoryTask.IgnoreExceptions(Logger);
       }
 

@@ -121,13 +121,20 @@ namespace Belnetor.Viewer.Modules.LibraryActivity
     }
 
     /// <summary>
-    /// async void because it is an event handler. ConfigureAwait(true) resumes on the UI thread,
-    /// which the TreeItems updates in Initialize require.
+    /// async void because it is an event handler, so a failure is reported here. ConfigureAwait(true)
+    /// resumes on the UI thread, which the TreeItems updates in Initialize require.
     /// </summary>
     private async void HandleInitialization(object sender, EventArgs e)
     {
       TaskUtilities.VerifyAccess();
-      await Initialize(CachePreference.DownloadIfExpired).ConfigureAwait(true);
+      try
+      {
+        await Initialize(CachePreference.DownloadIfExpired).ConfigureAwait(true);
+      }
+      catch (Exception ex)
+      {
+        m_errorSink.ReportError(ex);
+      }
     }
 
     public bool IsLoadingTree
@@ -139,12 +146,13 @@ namespace Belnetor.Viewer.Modules.LibraryActivity
 
     /// <summary>
     /// Sets the tree order: the recent files root first, then each storage directory accepted by
-    /// the filter, then the watchlist alerts root. Items are appended without clearing, so each
-    /// call adds another full set.
+    /// the filter, then the watchlist alerts root. The tree is cleared first, so each call builds
+    /// it anew.
     /// </summary>
     private async Task Initialize(CachePreference cachePreference)
     {
       TaskUtilities.VerifyAccess();
+      TreeItems.Clear();
 
       var mruVm = new MruRootTreeItemViewModel(m_mruDocumentManager, m_storageRepository, m_foreground);
       TreeItems.Add(mruVm);

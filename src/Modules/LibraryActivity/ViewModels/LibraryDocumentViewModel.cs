@@ -106,6 +106,7 @@ namespace Belnetor.Viewer.Modules.LibraryActivity.ViewModels
         private async Task GetLabels()
         {
             TaskUtilities.VerifyAccess();
+            DocumentLabelsSuggestions.Clear();
             // A document without a path gets no suggestions query.
             if (LibraryDocument.Path != null)
             {

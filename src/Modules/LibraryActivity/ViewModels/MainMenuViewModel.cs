@@ -168,12 +168,21 @@ namespace Belnetor.Viewer.Modules.LibraryActivity.ViewModels
             if (e.PropertyName != nameof(IDocumentCollection.ActiveDocument))
                 return;
 
-            // Only data documents have a manuscript view whose active presentation can change.
+            // Only data documents have a manuscript view whose active presentation can change. The
+            // handler is removed first, so a document activated again has it once.
             if (ActiveDocument is DataDocumentBase document)
-                PropertyChangedEventManager.AddHandler(document.ManuscriptView, (_, __) => RefreshCurrentPresentationState(), "ActivePresentationViewModel");
+            {
+                PropertyChangedEventManager.RemoveHandler(document.ManuscriptView, HandleActivePresentationChanged, "ActivePresentationViewModel");
+                PropertyChangedEventManager.AddHandler(document.ManuscriptView, HandleActivePresentationChanged, "ActivePresentationViewModel");
+            }
 
             // Refreshed in every case. A null or non-data active document gives IsChart false and
             // no capabilities.
+            RefreshCurrentPresentationState();
+        }
+
+        private void HandleActivePresentationChanged(object sender, PropertyChangedEventArgs e)
+        {
             RefreshCurrentPresentationState();
         }
 
