@@ -213,7 +213,6 @@ namespace Belnetor.Viewer
       BrowseToUriCommand = new DelegateCommand<Uri>(ExecuteBrowseToUri);
       BrowseToSupportCommand = new DelegateCommand<object>(ExecuteBrowseToSupport);
       BrowseToPolicyPageCommand = new DelegateCommand<object>(ExecuteBrowseToPolicyPage);
-      ShowSettingsCommand = new DelegateCommand<object>(ExecuteShowSettings);
       CheckUpdateCommand = new DelegateCommand<object>(ExecuteCheckUpdate);
       AboutCommand = new DelegateCommand<object>(ExecuteAbout);
       FeedbackCommand = new DelegateCommand<object>(ExecuteFeedback);

@@ -299,7 +299,7 @@ namespace Belnetor.Viewer.Activities
                                 .ForEach(a => a.Clear());
             }
 
-            ((ActivityBase)m_linkTargets.OfType<Activity>().FirstOrDefault())?.Closing(CloseMode.Preview);
+            m_linkTargets.OfType<Activity>().FirstOrDefault()?.Closing(CloseMode.Preview);
 
             // Saving complete, so blow it all away
             allAutoSaveUsers.Select(a => a.GetAutoRecovery())

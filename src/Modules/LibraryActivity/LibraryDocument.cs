@@ -216,7 +216,7 @@ namespace Belnetor.Viewer.Modules.LibraryActivity {
       // When either path names a presentation and neither names a history entry, only the
       // query-less paths are compared. Another presentation of the same document therefore counts
       // as loaded.
-      if (m_path != null && (m_path.PresentationId.HasValue || path.PresentationId.HasValue) && m_path.HistoryId == null && path.HistoryId == null) {
+      if ((m_path.PresentationId.HasValue || path.PresentationId.HasValue) && m_path.HistoryId == null && path.HistoryId == null) {
         return path.WithoutQuery().Equals(m_path.WithoutQuery());
       }
 
@@ -563,8 +563,6 @@ namespace Belnetor.Viewer.Modules.LibraryActivity {
 
       snapshot.ManuscriptDataSnapshot?.WriteAutoSaveXml(documentElement);
 
-      var d = new XElement(AutoSaveXmlInfo.XmlNamespace + "document");
-      d.Add(documentElement);
       // Root "document" carries Index and wraps the element named by Tag ("library").
       // LoadAutoSaveXml reads Name, IsDocumentDirty, ShowInDocumentList, Id and the optional Path
       // from that element.
@@ -715,9 +713,8 @@ namespace Belnetor.Viewer.Modules.LibraryActivity {
         return false;
       }
 
-      var task = m_directoryTask;
       // Watchlists are offered only for directories that report the Watch capability.
-      if (task == null || task.Status != TaskStatus.RanToCompletion || task.Result == null || !task.Result.Capabilities.HasFlag(DirectoryItemCapabilities.Watch)) {
+      if (m_directoryTask.Status != TaskStatus.RanToCompletion || m_directoryTask.Result == null || !m_directoryTask.Result.Capabilities.HasFlag(DirectoryItemCapabilities.Watch)) {
         return false;
       }
 

@@ -27,8 +27,7 @@ namespace Belnetor.Viewer.Modules.StyleSheetActivity
       var list = new List<DataDocumentBase>();
       foreach (var d in m_documentCollection)
       {
-        if (d is LibraryDocument libraryDocument &&
-            (!(d is LibraryDocument) || !libraryDocument.ManuscriptView.Equals(exceptMe)))
+        if (d is LibraryDocument libraryDocument && !libraryDocument.ManuscriptView.Equals(exceptMe))
         {
           list.Add(libraryDocument);
         }

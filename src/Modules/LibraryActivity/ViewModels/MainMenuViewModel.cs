@@ -58,7 +58,7 @@ namespace Belnetor.Viewer.Modules.LibraryActivity.ViewModels
                 RefreshCurrentPresentationState();
             }
 
-            ((INotifyPropertyChanged)Documents).PropertyChanged += HandleDocumentCollectionPropertyChanged;
+            Documents.PropertyChanged += HandleDocumentCollectionPropertyChanged;
             
             // If StyleSheets does not raise collection changes, the cached menu items are never
             // rebuilt.

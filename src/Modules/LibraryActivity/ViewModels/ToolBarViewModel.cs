@@ -47,7 +47,7 @@ namespace Belnetor.Viewer.Modules.LibraryActivity.ViewModels
 
         private void ActiveDocumentChanged(object sender, PropertyChangedEventArgs e)
         {
-            (PreviewDocument, _) = (m_documents.ActiveDocumentViewModel as PreviewBinderDocumentViewModel, null as object);
+            PreviewDocument = m_documents.ActiveDocumentViewModel as PreviewBinderDocumentViewModel;
             OpenAsLibraryCommand.RaiseCanExecuteChanged();
         }
 
