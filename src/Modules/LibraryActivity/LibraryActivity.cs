@@ -180,7 +180,7 @@ namespace Belnetor.Viewer.Modules.LibraryActivity
 			var preview = Documents.FirstOrDefault(d => d.IsPreview) as IFileDocument;
 			if(preview != null)
 			{
-				if(preview is LibraryDocument libraryDocument && file.FileExtension == ".mbnd")
+				if(preview is LibraryDocument libraryDocument && file.FileExtension == DocumentExtension)
 				{
 					ReportErrors(
 						libraryDocument.Open(file, CancellationToken.None),
@@ -290,7 +290,7 @@ namespace Belnetor.Viewer.Modules.LibraryActivity
 				return;
 			}
 
-			m_emailController.SendDocument((ISaveDocumentCopy)ActiveDocument, ".mbnd");
+			m_emailController.SendDocument((ISaveDocumentCopy)ActiveDocument, DocumentExtension);
 		}
 
 		/// <summary>
@@ -580,12 +580,12 @@ namespace Belnetor.Viewer.Modules.LibraryActivity
 		{
 			var fsController = Resolver.Resolve<IFileStoreController>();
 
-			string extensionPart2 = ".mbndp";
+			string presentationExtension = ".mbndp";
 
-			var extensionList = string.Join(";", ".mbnd", extensionPart2);
+			var extensionList = string.Join(";", DocumentExtension, presentationExtension);
 
 			var openFiles = fsController.ShowReadOnlyOpenDialog(
-				".mbnd",
+				DocumentExtension,
 				new DialogFilter("Quanovel documents", extensionList));
 			if(openFiles is null || !openFiles.Any())
 			{
@@ -593,10 +593,10 @@ namespace Belnetor.Viewer.Modules.LibraryActivity
 			}
 
 			OpenFiles(
-				openFiles.Where(a => a.FileExtension == ".mbnd"),
+				openFiles.Where(a => a.FileExtension == DocumentExtension),
 				CancellationToken.None);
 
-			var presentationFiles = openFiles.Where(a => a.FileExtension == extensionPart2).ToList();
+			var presentationFiles = openFiles.Where(a => a.FileExtension == presentationExtension).ToList();
 			if(presentationFiles.Any())
 			{
 				m_activityManager.Open(presentationFiles, "Presentation document");

@@ -26,11 +26,11 @@ namespace Belnetor.Viewer.Modules.LibraryActivity.ViewModels
         IDocumentViewModel,
         IHeaderInfoProvider<DocumentHeaderInfo>
     {
+        private readonly IDocumentLabelsProvider m_labelsProvider;
+        private readonly ILogger m_logger;
         /// <summary>
         /// While this flag is claimed, FileMeta changes leave DocumentLabels untouched.
         /// </summary>
-        private readonly IDocumentLabelsProvider m_labelsProvider;
-        private readonly ILogger m_logger;
         private readonly InProgressFlag m_labelsChangeFlag = new InProgressFlag();
 
         /// <summary>
